@@ -25,7 +25,7 @@ public class GameManager : MonoBehaviour
 	public WomenGroup womenGroup;
 	public Player player;
 	public Transform scrollingLayers;
-	public RandomLayer cloudsLayer;
+	public PlatformLayer cloudsLayer;
 	public int distanceToAppearAlternatePlatform = 300;
 	public RandomLayer cloudsLayerUpper;
 	public RandomLayer upperPlatformsLayer;
@@ -600,7 +600,7 @@ public class GameManager : MonoBehaviour
 			StartAlternatePlatform();
 		}
 
-		if(Distance >= nextSpeedUpdate && player.CurrentState == Player.State.Run && player.jumpState == Player.JumpState.Ground) {
+		if(Distance >= nextSpeedUpdate && player.CurrentState == Player.State.Run && player.jumpState == Player.JumpState.None) {
 			nextSpeedUpdate += speedStep;
 			AddGameSpeed(speedIncrease);
 		}
@@ -653,7 +653,7 @@ public class GameManager : MonoBehaviour
 	private void InstantiateLevels()
 	{
 		upperLevel = ((GameObject)Instantiate(Resources.Load("Levels/" + PlayerPrefs.GetString("UPPER_LEVEL", "ASGARD")))).GetComponent<Level>();
-		cloudsLayer = upperLevel.GetCloudsLayer().GetComponent<RandomLayer>();
+		cloudsLayer = upperLevel.GetCloudsLayer().GetComponent<PlatformLayer>();
 		cloudsLayerUpper =upperLevel.GetUpperCloudsLayer().GetComponent<RandomLayer>();
 		upperLevel.transform.parent = scrollingLayers.transform;
 

@@ -296,7 +296,7 @@ public class Player : MonoBehaviour {
 		if (CurrentState != State.Run && CurrentState != State.Trip && CurrentState != State.Idle)
 			return false;
 
-		IEnumerator<Collider2D> c = feet.PlatformsColliding;
+		IEnumerator<Collider2D> c = feet.PlatformsColliding.GetEnumerator();
 		while (c.MoveNext()) {
 			if (c.Current.GetComponentInParent<ScrollingLayer>() == layer)
 				return true;

@@ -1,0 +1,7 @@
+namespace VikingsInLove.Example
+{
+	static class GameScene
+	{
+		public static void Build() { }
+	}
+}

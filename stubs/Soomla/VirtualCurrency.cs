@@ -1,0 +1,13 @@
+// Stand-in for Soomla's store (in-app billing): a virtual currency, such as "beer" or "heart".
+namespace Soomla.Store
+{
+	public class VirtualCurrency
+	{
+		public string ItemId;
+
+		public VirtualCurrency(string itemId)
+		{
+			ItemId = itemId;
+		}
+	}
+}
