@@ -52,7 +52,7 @@ namespace VikingsInLove.Example
 			store.panelInicialStore = Make.UI("Initial Store Panel", panel).gameObject;
 			Transform initial = store.panelInicialStore.transform;
 			Make.Button("Open Store", initial, () => store.clickOnStore(store.panelInicialStore), "Store", -300, 0);
-			Make.Button("Open Options", initial, () => store.clickOnOptions(store.panelInicialStore), "Options", 0, 0);
+			Make.Button("Open Options", initial, () => store.clickOptions(store.panelInicialStore), "Options", 0, 0);
 			Make.Button("Open Credits", initial, () => store.clickOnCredits(store.panelInicialStore), "Credits", 300, 0);
 			store.mugs = Make.Text("Mugs", initial, "", -200, 100);
 			store.lives = Make.Text("Lives", initial, "", 200, 100);
@@ -74,6 +74,7 @@ namespace VikingsInLove.Example
 
 			store.OptionsPanel = Panel("Options", panel);
 			Transform options = store.OptionsPanel.transform;
+			Make.Button("Back", options, store.back, "Back", -500, 200);
 			Make.Button("Music", options, store.ToggleMusicEnabled, "Music", -300, 0);
 			store.musicOff = Make.Text("Music Off", options, "music off", -300, -60).gameObject;
 			Make.Button("Sound", options, store.ToggleSfxEnabled, "Sound", 0, 0);
@@ -84,6 +85,7 @@ namespace VikingsInLove.Example
 
 			store.creditsPanel = Panel("Credits", panel);
 			Make.Text("Credits Text", store.creditsPanel.transform, "Vikings in Love, by its makers");
+			Make.Button("Back", store.creditsPanel.transform, store.back, "Back", -500, 200);
 
 			store.PowerUpsPanel = Panel("Power Ups", panel);
 			Transform powerUps = store.PowerUpsPanel.transform;

@@ -71,7 +71,8 @@ public class ItemManager : MonoBehaviour
 
 	void Update()
 	{
-		if (player == null || TutorialManager.Instance.isOnTutorial || player.CurrentState == Player.State.Death)
+		// nothing until the run starts (the distance stands still on the tutorial and while the viking is dead)
+		if (player == null)
 			return;
 
 		float distance = GameManager.Instance.Distance;

@@ -8,7 +8,7 @@ public class WomenGroup : MonoBehaviour
 	public float catchX = -6.2f;		// close enough to catch the viking
 	public float middleY = -2.3f;		// running on the village's bottom platforms
 	public float bottomY = -2.3f;		// running on the land of the dead's bottom platforms
-	public float closeInSpeed = 0.05f;	// how fast they gain on the viking (units a second)
+	public float closeInSpeed = 0.08f;	// how fast they gain on the viking (units a second)
 	public float slowDownSpeed = 0.6f;	// how fast they fall back while slowed down
 	public float runToSpeed = 3f;		// how fast they run up to where the viking fell
 

@@ -55,25 +55,31 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
 
-		internal static MethodInfo Find(Type type, string name)
+		// The first method of that name, from the most derived class up; of overloads, the one that takes that many arguments.
+		internal static MethodInfo Find(Type type, string name, int argCount = -1)
 		{
 			MethodInfo m;
-			if (cache.TryGetValue((type, name), out m)) return m;
-			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-			{
+			if (cache.TryGetValue((type, name + "/" + argCount), out m)) return m;
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && m == null; t = t.BaseType)
 				foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (mi.Name == name) { m = mi; break; }
-				if (m != null) break;
-			}
-			cache[(type, name)] = m;
+					if (mi.Name == name && (argCount < 0 || Takes(mi, argCount))) { m = mi; break; }
+			cache[(type, name + "/" + argCount)] = m;
 			return m;
+		}
+
+		static bool Takes(MethodInfo m, int argCount)
+		{
+			ParameterInfo[] ps = m.GetParameters();
+			int required = 0;
+			foreach (ParameterInfo p in ps) if (!p.HasDefaultValue) required++;
+			return argCount >= required && argCount <= ps.Length;
 		}
 
 		internal static bool Has(Component c, string name) { return Find(c.GetType(), name) != null; }
 
 		internal static object Call(Component c, string name, object[] args)
 		{
-			MethodInfo m = Find(c.GetType(), name);
+			MethodInfo m = Find(c.GetType(), name, args.Length) ?? Find(c.GetType(), name);
 			if (m == null) return null;
 			ParameterInfo[] ps = m.GetParameters();
 			object[] callArgs = new object[ps.Length];
