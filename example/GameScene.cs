@@ -108,6 +108,7 @@ namespace VikingsInLove.Example
 			feet.AddComponent<FootCollider>();
 			GameObject magnet = Make.Obj("Mug Magnet Zone", go.transform);
 			Make.Box(magnet, 8f, 6f, true);
+			magnet.AddComponent<Rigidbody2D>().isKinematic = true;
 			magnet.AddComponent<MugMagnetZone>();
 
 			p.swipePowerEffect = Make.Obj("Swipe Power Effect", go.transform, 0, 0, false).transform;
@@ -277,6 +278,7 @@ namespace VikingsInLove.Example
 			PlatformLayer bottom = Layer<PlatformLayer>("Bottom Platforms Layer", t, BottomY, Speed);
 			bottom.blocks = new ScrollingBlock[] { PlatformBlock("Bottom Block", "Platform Bottom", 4, 0), PlatformBlock("Long Bottom Block", "Platform Bottom", 6, 0) };
 			bottom.startBlock = PlatformBlock("Start Block", "Platform Bottom", 12, -9f);
+			((PlatformBlock)bottom.startBlock).supportsObstacles = false;
 			Space(bottom, 1.5f, 2.5f);
 
 			GameObject women = Make.Obj("Women", t, -9.5f, BottomY + 1.2f);
