@@ -52,7 +52,7 @@ namespace VikingsInLove.Example
 			tutorial.obstaclePrefab = items.barrel;
 
 			im.pickupPrefab = items.mug;
-			im.obstaclePrefabs = new[] { items.barrel, items.statue };
+			im.obstaclePrefabs = new[] { items.barrel, items.statue, items.rollingBarrel };
 			im.itemPositioning = new ItemManager.ItemPositioning { lowHeight = 0.8f, highHeight = 2.2f };
 			im.obstaclePositioning = new ItemManager.ObstaclePositioning { height = 0.3f };
 			im.heart = Special(items.heart, 0, 3);
@@ -126,6 +126,7 @@ namespace VikingsInLove.Example
 				SpriteRenderer s = Make.Sprite(shields[i], null, 0, 0, 0.6f, 0.8f);
 				s.gameObject.AddComponent<Animator>();
 				s.gameObject.AddComponent<Exploder>();
+				Make.Box(s.gameObject, 0.6f, 0.8f, true).enabled = false;	// ItemIcons turns it off; off, it doesn't widen the viking
 				Make.Obj("Shine", s.transform).AddComponent<ParticleSystem>();
 				p.shieldPrefabs[i] = Engine.MakePrefab(s.gameObject).transform;
 			}
@@ -150,7 +151,7 @@ namespace VikingsInLove.Example
 
 		class ItemPrefabs
 		{
-			public Transform mug, barrel, statue, portal, heart, sword, purpleCup, goldenCup, helmet;
+			public Transform mug, barrel, statue, rollingBarrel, portal, heart, sword, purpleCup, goldenCup, helmet;
 			public Transform magnet, chest, hammer, scythe, shield, meadBarrel, beerBarrel, jumpOutOfDead;
 
 			public ItemPrefabs()
@@ -159,6 +160,8 @@ namespace VikingsInLove.Example
 				mug.tag = "Pickup";
 				barrel = Obstacle("barrel", 0.8f, 0.8f, false);
 				statue = Obstacle("statue", 0.8f, 1.6f, true);
+				rollingBarrel = Obstacle("rolling barrel", 0.8f, 0.8f, false);
+				rollingBarrel.gameObject.AddComponent<MovingObstacle>();
 				portal = Obstacle("portal", 1f, 2f, false);
 				portal.tag = "Portal Dead";
 				heart = Item<Heart>("heart", 0.5f, 0.5f, true);
@@ -347,6 +350,7 @@ namespace VikingsInLove.Example
 			item.name = prefab.name;
 			item.parent = block.transform;
 			item.localPosition = new Vector3(x, 1.1f, 0);
+			Engine.MakePrefab(item.gameObject);	// part of the block prefab, not a live object of the scene
 		}
 
 		// ---------------------------------------------------------------- the HUD
@@ -558,7 +562,8 @@ namespace VikingsInLove.Example
 			Make.Button("50000 Beers", beer, store.buy50000Beers, "50000 beers", 200, 0);
 			Make.Button("100000 Beers", beer, store.buy100000Beers, "100000 beers", 400, 0);
 
-			store.cardsParent = Panel("Cards Panel", t);
+			// active in the scene, as the level cards must be awake when HUD.Start fills them; the store's Show hides it
+			store.cardsParent = Make.UI("Cards Panel", t, 0, 0, 1280, 500).gameObject;
 			Transform cards = store.cardsParent.transform;
 			Make.Button("Characters", cards, store.ShowCharacters, "Characters", -200, 250);
 			Make.Button("Levels", cards, store.ShowLevels, "Levels", 200, 250);
@@ -566,7 +571,7 @@ namespace VikingsInLove.Example
 			store.characters = new[] {
 				MenuScene.CharacterCardObject(store.charactersParent.transform, store, CharacterLoader.ETHEME.BJORN, -300),
 				MenuScene.CharacterCardObject(store.charactersParent.transform, store, CharacterLoader.ETHEME.HELGA, 300) };
-			store.levelsParent = Make.UI("Levels Panel", cards, 0, 0, 1280, 400, false).gameObject;
+			store.levelsParent = Make.UI("Levels Panel", cards, 0, 0, 1280, 400).gameObject;
 			hud.LevelCards = new[] {
 				LevelCardObject(store, LevelCard.E_LEVELS.VILLAGE, LevelCard.E_LEVEL_CAT.MID, 500, 100, -500),
 				LevelCardObject(store, LevelCard.E_LEVELS.GIANTS, LevelCard.E_LEVEL_CAT.UPPER, 1000, 200, -250),
@@ -574,7 +579,8 @@ namespace VikingsInLove.Example
 				LevelCardObject(store, LevelCard.E_LEVELS.FOREST, LevelCard.E_LEVEL_CAT.LOWER, 2000, 400, 250),
 				LevelCardObject(store, LevelCard.E_LEVELS.HARBOR, LevelCard.E_LEVEL_CAT.MID, 250, 50, 500) };
 
-			store.popupParent = Make.UI("Store Popup", t, 0, 0, 600, 400, false).gameObject;
+			// the popup is the whole game's (end screen, continue, quit), not only the store's: it shows with the store hidden
+			store.popupParent = Make.UI("Store Popup", canvas, 0, 0, 600, 400, false).gameObject;
 			Transform popup = store.popupParent.transform;
 			store.popUpTitle = Make.Text("Popup Title", popup, "", 0, 120);
 			store.popUpText1 = Make.Text("Popup Text 1", popup, "", 0, 40);

@@ -58,6 +58,7 @@ public class ContinueScreen : MonoBehaviour {
 
 	public void Skip(){
 		StopCoroutine("Countdown");
+		isShowing = false;
 		Show(false);
 		hud.endScreen.Show(true, 0f);
 	}

@@ -161,7 +161,7 @@ public class ItemIcons : MonoBehaviour
         }
         else
         {
-            IconArrived(Pickup.EPICKUP.SHIELD1, kv.idx, true);
+            IconArrived(p, kv.idx, true);
         }
 
         if (timer == -1)

@@ -133,7 +133,7 @@ public class RandomLayer : ScrollingLayer
 		if (scrollingBlocks.Count > 0)
 		{
 			var lastBlock = scrollingBlocks[scrollingBlocks.Count - 1];
-			newBlockPosition = transform.position + new Vector3(lastBlock.Bounds.max.x + nextBlockDistance, blockPrefab.transform.position.y, blockPrefab.transform.position.z);
+			newBlockPosition = new Vector3(lastBlock.Bounds.max.x + nextBlockDistance, transform.position.y + blockPrefab.transform.position.y, transform.position.z + blockPrefab.transform.position.z);
 		}
 		else if (useStartingSpace)
 		{
