@@ -10,7 +10,7 @@ namespace VikingsInLove.Example
 {
 	static class GameScene
 	{
-		const float BottomY = -3.5f;     // the bottom platform layers
+		const float BottomY = -2.4f;     // the bottom platform layers
 		const float UpperY = 0f;         // the upper platform layers
 		const float LevelStep = 10f;     // how far Asgard is above, and Helheim below, the village
 		const float Speed = 6f;          // the platforms' scrolling speed: meters a second
@@ -92,32 +92,35 @@ namespace VikingsInLove.Example
 
 		static Player Viking()
 		{
+			// scaled as the game's beer barrel growth expects (from 0.04 to 0.12): its own sizes are in 1/0.04 units
+			const float V = 25f;
 			GameObject go = Make.Obj("Viking", null, -5f, BottomY + 1.1f);
+			go.transform.localScale = new Vector3(1 / V, 1 / V, 1);
 			go.tag = "Player";
-			go.AddComponent<SpriteRenderer>().sprite = Make.Blank(0.8f, 1.2f);
+			go.AddComponent<SpriteRenderer>().sprite = Make.Blank(0.8f * V, 1.2f * V);
 			Rigidbody2D body = go.AddComponent<Rigidbody2D>();
 			body.gravityScale = 2f;
-			Make.Box(go, 0.8f, 1.2f, true);
+			Make.Box(go, 0.8f * V, 1.2f * V, true);
 			go.AddComponent<Animator>();
 			Player p = go.AddComponent<Player>();
 			p.DistCloudInMegaJump = 1f;
 
-			GameObject feet = Make.Obj("Feet", go.transform, 0, -0.6f);
+			GameObject feet = Make.Obj("Feet", go.transform, 0, -0.6f * V);
 			feet.tag = "FootCollider";
-			Make.Box(feet, 0.6f, 0.2f, false);
+			Make.Box(feet, 0.6f * V, 0.2f * V, false);
 			feet.AddComponent<FootCollider>();
 			GameObject magnet = Make.Obj("Mug Magnet Zone", go.transform);
-			Make.Box(magnet, 8f, 6f, true);
+			Make.Box(magnet, 8f * V, 6f * V, true);
 			magnet.AddComponent<Rigidbody2D>().isKinematic = true;
 			magnet.AddComponent<MugMagnetZone>();
 
 			p.swipePowerEffect = Make.Obj("Swipe Power Effect", go.transform, 0, 0, false).transform;
-			p.shieldAttachPoint = Make.Obj("Shield Attach Point", go.transform, 0.4f, 0).transform;
-			p.hammer = Make.Obj("Hammer", go.transform, 0, 0.8f, false).transform;
-			p.swordHand = Make.Obj("Sword Hand", go.transform, 0.4f, 0, false).transform;
-			p.leftFoot = Make.Obj("Left Foot", feet.transform, -0.2f, 0).transform;
-			p.rightFoot = Make.Obj("Right Foot", feet.transform, 0.2f, 0).transform;
-			p.toClone = Engine.MakePrefab(Make.Sprite("viking after image", null, 0, 0, 0.8f, 1.2f).gameObject);
+			p.shieldAttachPoint = Make.Obj("Shield Attach Point", go.transform, 0.4f * V, 0).transform;
+			p.hammer = Make.Obj("Hammer", go.transform, 0, 0.8f * V, false).transform;
+			p.swordHand = Make.Obj("Sword Hand", go.transform, 0.4f * V, 0, false).transform;
+			p.leftFoot = Make.Obj("Left Foot", feet.transform, -0.2f * V, 0).transform;
+			p.rightFoot = Make.Obj("Right Foot", feet.transform, 0.2f * V, 0).transform;
+			p.toClone = Engine.MakePrefab(Make.Sprite("viking after image", null, 0, 0, 0.8f * V, 1.2f * V).gameObject);
 
 			p.shieldPrefabs = new Transform[5];
 			string[] shields = { "wooden shield", "viking shield", "metal shield", "silver shield", "gold shield" };
@@ -282,7 +285,7 @@ namespace VikingsInLove.Example
 			bottom.blocks = new ScrollingBlock[] { PlatformBlock("Bottom Block", "Platform Bottom", 4, 0), PlatformBlock("Long Bottom Block", "Platform Bottom", 6, 0) };
 			bottom.startBlock = PlatformBlock("Start Block", "Platform Bottom", 12, -9f);
 			((PlatformBlock)bottom.startBlock).supportsObstacles = false;
-			Space(bottom, 1.5f, 2.5f);
+			Space(bottom, 3f, 4f);	// from the first platform's middle: gaps of 1 to 2
 
 			GameObject women = Make.Obj("Women", t, -9.5f, BottomY + 1.2f);
 			women.AddComponent<SpriteRenderer>().sprite = Make.Blank(1.5f, 1.2f);
@@ -318,7 +321,7 @@ namespace VikingsInLove.Example
 			bottom.blocks = new ScrollingBlock[] { PlatformBlock("Dead Bottom Block", "Platform Bottom", 4, 0) };
 			bottom.endBlock = PlatformBlock("Dead End Block", "Platform Bottom", 2, 0);
 			bottom.addBlocks = false;
-			Space(bottom, 1.5f, 2.5f);
+			Space(bottom, 3f, 4f);	// from the first platform's middle: gaps of 1 to 2
 			Repeat("Near Layer", t, BottomY - LevelStep - 1.2f);
 			Repeat("Background Layer", t, 0);
 			Repeat("Background 2 Layer", t, 2f);

@@ -111,9 +111,12 @@ public class ItemTests
 		Take(Items.specialItems[5].prefab, () => p.isPowerRunActive);
 		Assert.Equal("power_run", Anim(p));
 		Assert.True(Until(() => !p.isPowerRunActive, 4f));
+		float size = p.transform.localScale.x;
 		Take(Items.specialItems[6].prefab, () => p.isGiantPowerActive);
 		Host.Wait(1);
-		Assert.True(p.transform.localScale.x > 2f);
+		Assert.True(p.transform.localScale.x > 2 * size);
+		Assert.True(Until(() => !p.isGiantPowerActive, 6f));
+		Assert.Equal(size, p.transform.localScale.x, 2);
 	}
 
 	[Fact]

@@ -6,10 +6,11 @@ using VikingsInLove.Example;
 
 static class Play
 {
-	// A fresh start on the menu; with the tutorial off unless asked for.
+	// A fresh start on the menu, on repeatable levels; with the tutorial off unless asked for.
 	public static void Menu(bool tutorial = false)
 	{
 		Host.Start();
+		Random.InitState(1);
 		PlayerPrefs.SetInt("tutorial", tutorial ? 1 : 0);
 	}
 

@@ -7,7 +7,7 @@ using VikingsInLove.Example;
 
 public class RunTests
 {
-	const int Seed = 3;     // levels on which no random special item (beer barrel, hammer...) derails the long runs
+	const int Seed = 1;     // levels on which no random special item (beer barrel, hammer...) derails the long runs
 	static GameManager Game { get { return GameManager.Instance; } }
 	static WomenGroup Women { get { return GameManager.Instance.womenGroup; } }
 
@@ -383,7 +383,7 @@ public class RunTests
 		Assert.NotEqual(Player.JumpState.None, p.jumpState);
 		Assert.NotEqual(Player.State.CaughtByWomen, p.CurrentState);
 		Input.SetKey(KeyCode.Space, false);
-		Assert.True(Until(() => p.CurrentState == Player.State.CaughtByWomen, 10));
+		Assert.True(Until(() => p.CurrentState == Player.State.CaughtByWomen, 10), p.CurrentState + " " + p.jumpState + " " + p.transform.position + " " + Women.transform.position);
 		Assert.Same(Game.bottomPlatformsLayer, Layer(p));
 	}
 }
