@@ -95,7 +95,7 @@ namespace VikingsInLove.Example
 			return true;
 		}
 
-		// What the screen shows: the active texts, what the animators play and the buttons one can click.
+		// What the screen shows: the active texts and checkboxes, what the animators play and the buttons one can click.
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -103,6 +103,10 @@ namespace VikingsInLove.Example
 			foreach (Text t in Object.FindObjectsOfType<Text>())
 				if (t.isActiveAndEnabled && t.text.Trim().Length > 0 && t.name != "Label")
 					sb.AppendLine("  " + (Generic(t.name) ? t.transform.parent.name + "/" : "") + t.name + ": " + t.text.Replace("\n", " "));
+			StringBuilder checks = new StringBuilder();
+			foreach (Toggle t in Object.FindObjectsOfType<Toggle>())
+				if (t.isActiveAndEnabled) checks.Append(t.isOn ? " [x]" : " [ ]");
+			if (checks.Length > 0) sb.AppendLine("  checkboxes:" + checks);
 			StringBuilder playing = new StringBuilder();
 			foreach (Animator a in Object.FindObjectsOfType<Animator>())
 				if (a.isActiveAndEnabled && a.currentState != null) playing.Append(" " + a.name + "=" + a.currentState + ";");

@@ -52,7 +52,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f, Type declaring)
 		{
-			if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) return false;
+			if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) return false;
 			if (declaring.Assembly == typeof(Object).Assembly) return true;
 			return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && SerializableType(f.FieldType);
 		}
