@@ -534,36 +534,25 @@ namespace VikingsInLove.Example
 			Make.Button("Buy Lives", menu, store.ShowHearts, "Buy lives", 300, -100);
 
 			store.powerUpsParent = Panel("Power Ups Panel", t);
-			PowerUp(store.powerUpsParent.transform, "Super Mug", "superMugActive", 100, store.BuySuperMug);
-			PowerUp(store.powerUpsParent.transform, "Super Beer Barrel", "superBeerActive", 150, store.BuySuperBeer);
-			PowerUp(store.powerUpsParent.transform, "Super Magnet", "superMagnetActive", 150, store.BuySuperMagnet);
-			PowerUp(store.powerUpsParent.transform, "Super Shield", "superShieldActive", 200, store.BuySuperShield);
-			PowerUp(store.powerUpsParent.transform, "Score Booster", "scoreBoosterActive", 250, store.BuyScoreBooster);
-			PowerUp(store.powerUpsParent.transform, "Odins Helmet", "odinHelmetActive", 300, store.BuyOdinsHelmet);
-			PowerUp(store.powerUpsParent.transform, "Purple Cup", "purpleCupActive", 300, store.BuyPurpleCup);
-			PowerUp(store.powerUpsParent.transform, "Golden Cup", "goldenCupActive", 400, store.BuyGoldCup);
+			Make.StoreBar(store.powerUpsParent.transform, "Super Mug", "superMugActive", false, 100, store.BuySuperMug);
+			Make.StoreBar(store.powerUpsParent.transform, "Super Beer Barrel", "superBeerActive", false, 150, store.BuySuperBeer);
+			Make.StoreBar(store.powerUpsParent.transform, "Super Magnet", "superMagnetActive", false, 150, store.BuySuperMagnet);
+			Make.StoreBar(store.powerUpsParent.transform, "Super Shield", "superShieldActive", false, 200, store.BuySuperShield);
+			Make.StoreBar(store.powerUpsParent.transform, "Score Booster", "scoreBoosterActive", false, 250, store.BuyScoreBooster);
+			Make.StoreBar(store.powerUpsParent.transform, "Odins Helmet", "odinHelmetActive", false, 300, store.BuyOdinsHelmet);
+			Make.StoreBar(store.powerUpsParent.transform, "Purple Cup", "purpleCupActive", false, 300, store.BuyPurpleCup);
+			Make.StoreBar(store.powerUpsParent.transform, "Golden Cup", "goldenCupActive", false, 400, store.BuyGoldCup);
 
 			store.shieldsParent = Panel("Shields Panel", t);
-			string[] shields = { "Wooden Shield", "Viking Shield", "Metal Shield", "Silver Shield", "Gold Shield" };
-			for (int i = 0; i < shields.Length; i++)
-				Bar(store.shieldsParent.transform, shields[i], (i + 1).ToString(), true, 50 * (i + 1), null);
+			Make.ShieldBars(store.shieldsParent.transform);
 
 			store.freeBeerParent = Panel("Free Beer Panel", t);
 			store.heartsParent = Panel("Lives Panel", t);
 			Transform lives = store.heartsParent.transform;
-			Make.Button("5 Lives", lives, store.buy5Hearts, "5 lives", -500, 0);
-			Make.Button("12 Lives", lives, store.buy12Hearts, "12 lives", -300, 0);
-			Make.Button("25 Lives", lives, store.buy25Hearts, "25 lives", -100, 0);
-			Make.Button("50 Lives", lives, store.buy50Hearts, "50 lives", 100, 0);
-			Make.Button("100 Lives", lives, store.buy100Hearts, "100 lives", 300, 0);
-			Make.Button("300 Lives", lives, store.buy300Hearts, "300 lives", 500, 0);
+			Make.LivesButtons(lives, store.buy5Hearts, store.buy12Hearts, store.buy25Hearts, store.buy50Hearts, store.buy100Hearts, store.buy300Hearts);
 			store.buyBeerParent = Panel("Beer Panel", t);
 			Transform beer = store.buyBeerParent.transform;
-			Make.Button("2500 Beers", beer, store.buy2500Beers, "2500 beers", -400, 0);
-			Make.Button("7500 Beers", beer, store.buy7500Beers, "7500 beers", -200, 0);
-			Make.Button("15000 Beers", beer, store.buy15000Beers, "15000 beers", 0, 0);
-			Make.Button("50000 Beers", beer, store.buy50000Beers, "50000 beers", 200, 0);
-			Make.Button("100000 Beers", beer, store.buy100000Beers, "100000 beers", 400, 0);
+			Make.BeerButtons(beer, store.buy2500Beers, store.buy7500Beers, store.buy15000Beers, store.buy50000Beers, store.buy100000Beers);
 
 			// active in the scene, as the level cards must be awake when HUD.Start fills them; the store's Show hides it
 			store.cardsParent = Make.UI("Cards Panel", t, 0, 0, 1280, 500).gameObject;
@@ -583,13 +572,7 @@ namespace VikingsInLove.Example
 				LevelCardObject(store, LevelCard.E_LEVELS.HARBOR, LevelCard.E_LEVEL_CAT.MID, 250, 50, 500) };
 
 			// the popup is the whole game's (end screen, continue, quit), not only the store's: it shows with the store hidden
-			store.popupParent = Make.UI("Store Popup", canvas, 0, 0, 600, 400, false).gameObject;
-			Transform popup = store.popupParent.transform;
-			store.popUpTitle = Make.Text("Popup Title", popup, "", 0, 120);
-			store.popUpText1 = Make.Text("Popup Text 1", popup, "", 0, 40);
-			store.popUpText2 = Make.Text("Popup Text 2", popup, "", 0, -20);
-			Make.Button("Confirm", popup, store.ConfirmPopup, "Yes", -120, -120);
-			Make.Button("Cancel", popup, store.CancelPopup, "No", 120, -120);
+			store.popupParent = Make.Popup("Store Popup", canvas, out store.popUpTitle, out store.popUpText1, out store.popUpText2, store.ConfirmPopup, store.CancelPopup);
 
 			// the free beer video is the end screen's
 			return store;
@@ -600,23 +583,7 @@ namespace VikingsInLove.Example
 			return Make.UI(name, parent, 0, 0, 1280, 500, false).gameObject;
 		}
 
-		static void PowerUp(Transform parent, string name, string id, int price, System.Action<Object> buy)
-		{
-			Bar(parent, name, id, false, price, buy);
-		}
 
-		// a store bar with its DisableStoreBar: "Button" buys it, "Image" holds the price
-		static void Bar(Transform parent, string name, string id, bool isShield, int price, System.Action<Object> buy)
-		{
-			RectTransform bar = Make.UI(name, parent);
-			bar.gameObject.AddComponent<Image>();
-			bar.gameObject.AddComponent<Button>().spriteState = new SpriteState { disabledSprite = Make.Blank() };
-			Make.Button("Button", bar, buy == null ? null : (UnityAction)(() => buy(bar.gameObject)), "Buy");
-			Make.Text("Price", Make.UI("Image", bar), price.ToString());
-			DisableStoreBar d = bar.gameObject.AddComponent<DisableStoreBar>();
-			d.isShield = isShield;
-			typeof(DisableStoreBar).GetField("id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(d, id);
-		}
 
 		static LevelCard LevelCardObject(StoreInGame store, LevelCard.E_LEVELS level, LevelCard.E_LEVEL_CAT category, int meters, int beers, float x)
 		{

@@ -78,5 +78,56 @@ namespace VikingsInLove.Example
 			if (label != null) Text("Label", rt, label);
 			return b;
 		}
+
+		// ---------------------------------------------------------------- what both stores (menu and game) show
+
+		// a store bar with its DisableStoreBar: "Button" buys it (with the bar), "Image" holds the price
+		public static void StoreBar(Transform parent, string name, string id, bool isShield, int price, System.Action<GameObject> buy)
+		{
+			RectTransform bar = UI(name, parent);
+			bar.gameObject.AddComponent<Image>();
+			bar.gameObject.AddComponent<Button>().spriteState = new SpriteState { disabledSprite = Blank() };
+			Button("Button", bar, buy == null ? null : (UnityAction)(() => buy(bar.gameObject)), "Buy");
+			Text("Price", UI("Image", bar), price.ToString());
+			DisableStoreBar d = bar.gameObject.AddComponent<DisableStoreBar>();
+			d.isShield = isShield;
+			typeof(DisableStoreBar).GetField("id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(d, id);
+		}
+
+		// the five shield bars, ids 1 to 5
+		public static void ShieldBars(Transform parent)
+		{
+			string[] shields = { "Wooden Shield", "Viking Shield", "Metal Shield", "Silver Shield", "Gold Shield" };
+			for (int i = 0; i < shields.Length; i++)
+				StoreBar(parent, shields[i], (i + 1).ToString(), true, 50 * (i + 1), null);
+		}
+
+		// the buttons that buy beer for money: 2500, 7500, 15000, 50000 and 100000 beers
+		public static void BeerButtons(Transform parent, params UnityAction[] buy)
+		{
+			int[] beers = { 2500, 7500, 15000, 50000, 100000 };
+			for (int i = 0; i < beers.Length; i++)
+				Button(beers[i] + " Beers", parent, buy[i], beers[i] + " beers", -400 + 200 * i, 0);
+		}
+
+		// the buttons that buy lives for money: 5, 12, 25, 50, 100 and 300 lives
+		public static void LivesButtons(Transform parent, params UnityAction[] buy)
+		{
+			int[] lives = { 5, 12, 25, 50, 100, 300 };
+			for (int i = 0; i < lives.Length; i++)
+				Button(lives[i] + " Lives", parent, buy[i], lives[i] + " lives", -500 + 200 * i, 0);
+		}
+
+		// a store's popup: its title, two lines and Confirm/Cancel
+		public static GameObject Popup(string name, Transform parent, out Text title, out Text text1, out Text text2, UnityAction confirm, UnityAction cancel)
+		{
+			RectTransform popup = UI(name, parent, 0, 0, 600, 400, false);
+			title = Text("Popup Title", popup, "", 0, 120);
+			text1 = Text("Popup Text 1", popup, "", 0, 40);
+			text2 = Text("Popup Text 2", popup, "", 0, -20);
+			Button("Confirm", popup, confirm, "Yes", -120, -120);
+			Button("Cancel", popup, cancel, "No", 120, -120);
+			return popup.gameObject;
+		}
 	}
 }

@@ -99,9 +99,7 @@ namespace VikingsInLove.Example
 			PowerUp(powerUps, "Golden Cup", 400, store.unlockTacaDourada, out store.tacaDouradaBase, out store.tacaDouradaButton, out store.tacaDouradaTextPrice);
 
 			store.ShieldsPanel = Panel("Shields", panel);
-			string[] shields = { "Wooden Shield", "Viking Shield", "Metal Shield", "Silver Shield", "Gold Shield" };
-			for (int i = 0; i < shields.Length; i++)
-				ShieldBar(store.ShieldsPanel.transform, shields[i], i + 1, 50 * (i + 1));
+			Make.ShieldBars(store.ShieldsPanel.transform);
 
 			store.FreebeerPanel = Panel("Free Beer", panel);
 			Make.Button("Watch Video", store.FreebeerPanel.transform, store.AdToAddMugs, "Watch a video: 500 beers");
@@ -114,32 +112,17 @@ namespace VikingsInLove.Example
 			store.buyBeerPanel = Panel("Buy Beer", panel);
 			Transform beer = store.buyBeerPanel.transform;
 			store.beerInv = Make.Text("Beer Inventory", beer, "0", 0, 200);
-			Make.Button("2500 Beers", beer, store.buy2500Beers, "2500 beers", -400, 0);
-			Make.Button("7500 Beers", beer, store.buy7500Beers, "7500 beers", -200, 0);
-			Make.Button("15000 Beers", beer, store.buy15000Beers, "15000 beers", 0, 0);
-			Make.Button("50000 Beers", beer, store.buy50000Beers, "50000 beers", 200, 0);
-			Make.Button("100000 Beers", beer, store.buy100000Beers, "100000 beers", 400, 0);
+			Make.BeerButtons(beer, store.buy2500Beers, store.buy7500Beers, store.buy15000Beers, store.buy50000Beers, store.buy100000Beers);
 
 			store.buyHeartsPanel = Panel("Buy Lives", panel);
 			Transform hearts = store.buyHeartsPanel.transform;
 			store.heartInv = Make.Text("Heart Inventory", hearts, "0", 0, 200);
-			Make.Button("5 Lives", hearts, store.buy5Hearts, "5 lives", -500, 0);
-			Make.Button("12 Lives", hearts, store.buy12Hearts, "12 lives", -300, 0);
-			Make.Button("25 Lives", hearts, store.buy25Hearts, "25 lives", -100, 0);
-			Make.Button("50 Lives", hearts, store.buy50Hearts, "50 lives", 100, 0);
-			Make.Button("100 Lives", hearts, store.buy100Hearts, "100 lives", 300, 0);
-			Make.Button("300 Lives", hearts, store.buy300Hearts, "300 lives", 500, 0);
+			Make.LivesButtons(hearts, store.buy5Hearts, store.buy12Hearts, store.buy25Hearts, store.buy50Hearts, store.buy100Hearts, store.buy300Hearts);
 
 			store.painelNotEnoughBeer = Panel("Not Enough Beer", panel);
 			store.painelConfirmItemBuy = Panel("Confirm Item Buy", panel);
 
-			store.popupParent = Make.UI("Popup", canvas, 0, 0, 600, 400, false).gameObject;
-			Transform popup = store.popupParent.transform;
-			store.popUpTitle = Make.Text("Popup Title", popup, "", 0, 120);
-			store.popUpText1 = Make.Text("Popup Text 1", popup, "", 0, 40);
-			store.popUpText2 = Make.Text("Popup Text 2", popup, "", 0, -20);
-			Make.Button("Confirm", popup, store.ConfirmPopup, "Yes", -120, -120);
-			Make.Button("Cancel", popup, store.CancelPopup, "No", 120, -120);
+			store.popupParent = Make.Popup("Popup", canvas, out store.popUpTitle, out store.popUpText1, out store.popUpText2, store.ConfirmPopup, store.CancelPopup);
 		}
 
 		static GameObject Panel(string name, Transform parent)
@@ -163,18 +146,6 @@ namespace VikingsInLove.Example
 			priceText = Make.Text("Price", Make.UI("Image", barT), price.ToString());
 		}
 
-		// a shield bar with its DisableStoreBar: "Button" buys it, "Image" holds the price
-		static void ShieldBar(Transform parent, string name, int id, int price)
-		{
-			RectTransform bar = Make.UI(name, parent);
-			bar.gameObject.AddComponent<Image>();
-			bar.gameObject.AddComponent<Button>().spriteState = new SpriteState { disabledSprite = Make.Blank() };
-			Make.Button("Button", bar, null, "Buy");
-			Make.Text("Price", Make.UI("Image", bar), price.ToString());
-			DisableStoreBar d = bar.gameObject.AddComponent<DisableStoreBar>();
-			d.isShield = true;
-			typeof(DisableStoreBar).GetField("id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(d, id.ToString());
-		}
 
 		public static CharacterCard CharacterCardObject(Transform parent, BaseStore store, CharacterLoader.ETHEME theme, float x)
 		{
