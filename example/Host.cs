@@ -110,6 +110,8 @@ namespace VikingsInLove.Example
 			StringBuilder playing = new StringBuilder();
 			foreach (Animator a in Object.FindObjectsOfType<Animator>())
 				if (a.isActiveAndEnabled && a.currentState != null) playing.Append(" " + a.name + "=" + a.currentState + ";");
+			foreach (Animation a in Object.FindObjectsOfType<Animation>())
+				if (a.isActiveAndEnabled && a.currentClip != null) playing.Append(" " + a.name + "=" + a.currentClip + ";");
 			if (playing.Length > 0) sb.AppendLine("  playing:" + playing);
 			StringBuilder buttons = new StringBuilder();
 			foreach (Button b in Object.FindObjectsOfType<Button>())

@@ -220,11 +220,6 @@ namespace UnityEngine
 			invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return invokes.Exists(i => i.target == (object)mb && i.method == method);
-		}
-
 		static void RunInvokes()
 		{
 			foreach (Invocation inv in invokes.ToArray())

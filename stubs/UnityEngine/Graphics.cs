@@ -133,7 +133,6 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
 		public void StopPlayback() { }
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 
 		// The controller asset's behaviour of that type: one for this animator.
 		public T GetBehaviour<T>() where T : StateMachineBehaviour, new()

@@ -113,7 +113,6 @@ namespace UnityEngine
 			if (value && activeInHierarchy) Engine.OnActivated(this);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
 		internal void SetActiveRaw(bool value) { active = value; }
 
 		internal Component AddInternal(Component c)
@@ -202,7 +201,6 @@ namespace UnityEngine
 		internal override string GetName() { return go == null ? "" : go.name; }
 		internal override void SetName(string n) { if (go != null) go.name = n; }
 
-		public bool CompareTag(string t) { return go.tag == t; }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(false); }

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 }
@@ -54,7 +53,6 @@ namespace UnityEngine.UI
 	public struct SpriteState
 	{
 		public Sprite disabledSprite;
-		public Sprite pressedSprite;
 	}
 
 	public class Selectable : Behaviour
