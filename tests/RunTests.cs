@@ -386,4 +386,15 @@ public class RunTests
 		Assert.True(Until(() => p.CurrentState == Player.State.CaughtByWomen, 10), p.CurrentState + " " + p.jumpState + " " + p.transform.position + " " + Women.transform.position);
 		Assert.Same(Game.bottomPlatformsLayer, Layer(p));
 	}
+
+	[Fact]
+	public void RunningIntoAGapTheVikingFallsInTheWaterAndDies()
+	{
+		Player p = Play.Run();
+		Assert.True(Until(() => p.CurrentState == Player.State.Death, 20));
+		Assert.Equal(1, p.numFallWater);
+		Assert.Equal("die", p.GetComponent<Animator>().currentState);
+		Host.Wait(2.1f);
+		Assert.Contains("Continue?", Host.Show());
+	}
 }
