@@ -497,7 +497,7 @@ namespace VikingsInLove.Example
 			end.newBest = Make.Text("New Best", t, "New best!", 0, 280, false).gameObject;
 			end.newBest.AddComponent<Animator>();
 			end.scoreBoost = Make.Text("Score Boost", t, "", 0, 240).gameObject;
-			end.scoreBoost.AddComponent<Animator>();
+			end.scoreBoost.AddComponent<Animator>().AddEvent("score_boost", 0.5f, "PlayParticles");    // the clip's event
 			end.scoreBoost.AddComponent<ScoreBoost>().ps = Make.Obj("Boost Sparks", t).AddComponent<ParticleSystem>();
 			end.currentDistance = Make.Text("Distance", t, "", -200, 150);
 			end.currentMugs = Make.Text("Beers", t, "", -200, 80);

@@ -70,6 +70,9 @@ public class FootCollider : MonoBehaviour
 			platformsColliding.Add(collision.collider);
 		}
 		player.CurrPlatform = collision.collider.gameObject;
+		// landed from a megajump (to Asgard, out of Helheim): no jump under way, he runs again
+		if (player.CurrentState == Player.State.Jump && player.jumpState == Player.JumpState.None)
+			player.StartRunning();
 	}
 
 	void OnCollisionExit2D(Collision2D collision)

@@ -423,9 +423,8 @@ public class Player : MonoBehaviour {
 		if (_hasSword)
 			return;
 
-		_hasSword = true;
 		float boostTime = 3f;
-		Boost(boostTime);
+		_hasSword = Boost(boostTime);
 		HUD.Instance.itemIcons.AddItemIcon(Pickup.EPICKUP.SWORD, item, boostTime, fromStore);
 	}
 
@@ -639,11 +638,11 @@ public class Player : MonoBehaviour {
 		numGlide++;
 	}
 
-	public void Boost(float time = 0.4f) {
+	public bool Boost(float time = 0.4f) {
 		if (CurrentState == State.SwipePower || CurrentState == State.MegaJump ||
 			CurrentState == State.DiveToLandOfDead || CurrentState == State.SwitchingDown ||
 			CurrentState == State.Trip)
-			return;
+			return false;
 
 		boostTime = time;
 		HeartLevel = (UnlimitedBoost) ? HeartLevel : 0f;
@@ -659,6 +658,7 @@ public class Player : MonoBehaviour {
 
 		isBoostTimingOk = false;
 		canUsePowerRun = false;
+		return true;
 	}
 
 	private void CloneAfterImage(int idx, Vector3 pos, Quaternion rot) {

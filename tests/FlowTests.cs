@@ -93,7 +93,7 @@ public class FlowTests
 	public void TheEndScreenAddsTheRunsBeersToTheTotalAndLeadsToTheStoreANewRunOrTheMenu()
 	{
 		Play.Menu();
-		PlayerPrefs.SetInt("MUGS", 100);
+		PlayerPrefs.SetInt("MUGS", 350);
 		Player p = Go();
 		Random.InitState(3);
 		Host.Wait(2);
@@ -103,13 +103,16 @@ public class FlowTests
 		string screen = Host.Show();
 		Assert.Contains("Distance: " + Distance.ToString("00000") + "m", screen);
 		Assert.Contains("Beers: " + beers.ToString("0000"), screen);
-		Assert.Contains("Total Beers: " + (100 + beers).ToString("0000"), screen);
+		Assert.Contains("Total Beers: " + (350 + beers).ToString("0000"), screen);
 		Assert.Contains("Total Lives: 0003", screen);
-		Assert.Equal(100 + beers, MasterManager.instance.GetMugs());
+		Assert.Equal(350 + beers, MasterManager.instance.GetMugs());
 
 		Assert.True(Host.Click("Open Store"));
 		Host.Wait(0.6f);
 		Assert.Contains("Store Title: Store", Host.Show());
+		Assert.True(Host.Click("Power Ups"));
+		Assert.True(Host.Click("Score Booster/Button"));
+		Assert.True(Host.Click("Back"));
 		Assert.True(Host.Click("Back"));
 		Host.Wait(0.6f);
 
@@ -121,7 +124,12 @@ public class FlowTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(100 + beers, MasterManager.instance.GetMugs());
 
+		// the score booster doubles the run's distance on the end screen, and the total gets the extra
+		int total = MasterManager.instance.GetTotalDistance();
 		DieAndSkip();
+		Host.Wait(0.6f);
+		Assert.Contains("Distance: " + (2 * Distance).ToString("00000") + "m", Host.Show());
+		Assert.Equal(total + (int)Distance + (int)(2 * Distance), MasterManager.instance.GetTotalDistance());
 		Assert.True(Host.Click("Main Menu"));
 		Host.Wait(1);
 		Assert.Equal("menu", Application.loadedLevelName);

@@ -133,6 +133,20 @@ public class ItemTests
 		Assert.Equal("bar_flash", Anim(HUD.Instance.heartBar));
 		Take(Items.trophies[0].prefab, () => p.numPickedSword == 1);
 		Assert.Equal(Player.State.SwipePower, p.CurrentState);
+
+		// a sword taken in the boost after a continue starts no boost of its own, and taps still jump after it
+		Assert.True(Until(() => p.CurrentState == Player.State.Run));
+		GameManager.Instance.cheatMode = false;
+		Meet(1);
+		Assert.True(Until(() => p.CurrentState == Player.State.Death));
+		Host.Wait(2.1f);
+		Assert.True(Host.Click("Continue"));
+		Assert.True(Until(() => p.CurrentState == Player.State.SwipePower));
+		Take(Items.trophies[0].prefab, () => p.numPickedSword == 2);
+		Assert.Equal(1f, p.HeartLevel);
+		Assert.True(Until(() => p.CurrentState == Player.State.Run));
+		Host.Tap();
+		Assert.Equal(Player.State.Jump, p.CurrentState);
 	}
 
 	[Fact]

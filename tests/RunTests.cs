@@ -229,9 +229,10 @@ public class RunTests
 		Assert.Equal(Player.State.MegaJump, p.CurrentState);
 		Assert.True(Until(() => Layer(p) == Game.bottomPlatformsLayer, 3));
 		Assert.False(Game.lowerLevel.gameObject.activeSelf);
-		// the game leaves him in Jump after a megajump until the next tap
-		Assert.Equal(Player.State.Jump, p.CurrentState);
-		Assert.Equal(Player.JumpState.None, p.jumpState);
+		// landed, he runs again: the women can catch him there
+		Assert.True(Running(p));
+		Assert.Contains("Viking=run", Host.Show());
+		Assert.True(p.IsStandingOnLayer(Game.bottomPlatformsLayer));
 	}
 
 	[Fact]

@@ -66,6 +66,7 @@ namespace UnityEngine
 					}
 				}
 			CallAll(snapshot, "Update");
+			Animator.SendEvents();
 			RunInvokes();
 			RunCoroutines();
 			LeanTween.Update();

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): graphics and sound are records, not output. Renderers know their bounds
-// and whether the camera sees them, animators remember what they play, particle systems and audio sources whether they play.
+// and whether the camera sees them, animators remember what they play and send the events the host gives them,
+// particle systems and audio sources whether they play.
 using System;
 using System.Collections.Generic;
 
@@ -128,9 +129,32 @@ namespace UnityEngine
 		// What the animator plays now (the console host shows it).
 		public string currentState { get; private set; }
 
-		public void Play(string stateName) { currentState = stateName; }
-		public void Play(string stateName, int layer) { currentState = stateName; }
-		public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
+		// Animation events are the clips' data in Unity: the host gives a state its event, which is sent to this object
+		// as Unity sends one, once the state has played that long (in real time, as the end screen plays while paused).
+		[NonSerialized] readonly Dictionary<string, KeyValuePair<float, string>> events = new Dictionary<string, KeyValuePair<float, string>>();
+		[NonSerialized] static readonly List<(Animator animator, string state, float started)> playing = new List<(Animator, string, float)>();
+
+		public void AddEvent(string stateName, float time, string function) { events[stateName] = new KeyValuePair<float, string>(time, function); }
+
+		public void Play(string stateName)
+		{
+			currentState = stateName;
+			if (events.ContainsKey(stateName)) playing.Add((this, stateName, Time.realtimeSinceStartup));
+		}
+		public void Play(string stateName, int layer) { Play(stateName); }
+		public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
+
+		// Each frame: the events of the states that have played long enough.
+		internal static void SendEvents()
+		{
+			foreach (var p in playing.ToArray())
+				if (p.animator.destroyed || p.animator.currentState != p.state) playing.Remove(p);
+				else if (Time.realtimeSinceStartup - p.started >= p.animator.events[p.state].Key)
+				{
+					playing.Remove(p);
+					p.animator.gameObject.SendMessage(p.animator.events[p.state].Value);
+				}
+		}
 		public void StopPlayback() { }
 		public void SetBool(string name, bool value) { bools[name] = value; }
 
