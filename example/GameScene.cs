@@ -85,7 +85,6 @@ namespace VikingsInLove.Example
 			audio.pickupSpecial = Make.Obj("Pickup Special", t).AddComponent<AudioSource>();
 			audio.pickupMug = Make.Obj("Pickup Mug", t).AddComponent<AudioSource>();
 			audio.vikingRun = Make.Obj("Viking Run", t).AddComponent<AudioSource>();
-			audio.vikingRun.loop = true;
 		}
 
 		// ---------------------------------------------------------------- the viking

@@ -182,7 +182,6 @@ namespace VikingsInLove.Example
 				case "up": return KeyCode.UpArrow;
 				case "down": return KeyCode.DownArrow;
 				case "right": return KeyCode.RightArrow;
-				case "left": return KeyCode.LeftArrow;
 			}
 			KeyCode k;
 			return System.Enum.TryParse(name, true, out k) ? k : KeyCode.None;

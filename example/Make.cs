@@ -23,8 +23,6 @@ namespace VikingsInLove.Example
 			return go;
 		}
 
-		public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
-
 		// A world object with a placeholder sprite of that size.
 		public static SpriteRenderer Sprite(string name, Transform parent, float x, float y, float w, float h)
 		{

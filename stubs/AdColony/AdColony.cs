@@ -8,7 +8,6 @@ public static class AdColony
 
 	static readonly List<string> zones = new List<string>();
 	static int videosAvailable;
-	static int rewardAmount;
 
 	public static void Configure(string app_version, string app_id, params string[] zone_ids)
 	{
@@ -28,14 +27,13 @@ public static class AdColony
 			return false;
 		videosAvailable--;
 		if (OnV4VCResult != null)
-			OnV4VCResult(true, zone_id, rewardAmount);
+			OnV4VCResult(true, zone_id, 1);
 		return true;
 	}
 
 	// For tests only: one rewarded video becomes available in every configured zone.
-	public static void MakeVideoAvailableForTest(int amount = 1)
+	public static void MakeVideoAvailableForTest()
 	{
 		videosAvailable++;
-		rewardAmount = amount;
 	}
 }

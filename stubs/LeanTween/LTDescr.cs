@@ -115,8 +115,6 @@ public class LTDescr
 		{
 		case LeanTweenType.easeOutQuad:
 			return -t * (t - 2f);
-		case LeanTweenType.easeInOutQuad:
-			return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
 		case LeanTweenType.easeInSine:
 			return 1f - (float)Math.Cos(t * Math.PI / 2);
 		case LeanTweenType.easeOutSine:

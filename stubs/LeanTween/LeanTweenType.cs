@@ -4,7 +4,6 @@ public enum LeanTweenType
 {
 	linear,
 	easeOutQuad,
-	easeInOutQuad,
 	easeInSine,
 	easeOutSine,
 	easeInCirc

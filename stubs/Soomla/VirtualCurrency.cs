@@ -3,11 +3,8 @@ namespace Soomla.Store
 {
 	public class VirtualCurrency
 	{
-		public string ItemId;
-
 		public VirtualCurrency(string itemId)
 		{
-			ItemId = itemId;
 		}
 	}
 }

@@ -235,7 +235,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
-			Coroutine co = new Coroutine { owner = owner, root = routine, methodName = name };
+			Coroutine co = new Coroutine { owner = owner, methodName = name };
 			co.stack.Push(routine);
 			Advance(co);
 			if (!co.done) coroutines.Add(co);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): graphics and sound are records, not output. Renderers know their bounds
-// and whether the camera sees them, animators remember what they play, particle systems and audio sources whether they play.
+// and whether the camera sees them, animators remember what they play, audio sources whether they play.
 using System;
 using System.Collections.Generic;
 
@@ -7,8 +7,7 @@ namespace UnityEngine
 {
 	public class Texture2D : Object
 	{
-		public int width, height;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Sprite : Object
@@ -122,7 +121,6 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		[NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		[NonSerialized] readonly Dictionary<Type, StateMachineBehaviour> behaviours = new Dictionary<Type, StateMachineBehaviour>();
 
 		// What the animator plays now (the console host shows it).
@@ -132,7 +130,7 @@ namespace UnityEngine
 		public void Play(string stateName, int layer) { currentState = stateName; }
 		public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
 		public void StopPlayback() { }
-		public void SetBool(string name, bool value) { bools[name] = value; }
+		public void SetBool(string name, bool value) { } // no state of the animator reads it here
 
 		// The controller asset's behaviour of that type: one for this animator.
 		public T GetBehaviour<T>() where T : StateMachineBehaviour, new()
@@ -146,19 +144,17 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public string currentClip { get; private set; }
-		public bool Play(string animation) { currentClip = animation; return true; }
+		public void Play(string animation) { currentClip = animation; }
 	}
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class AudioSource : Behaviour
 	{
-		public bool loop;
 		public bool mute;
 		[NonSerialized] bool playing, paused;
 		public bool isPlaying { get { return playing && !paused; } }

@@ -38,16 +38,15 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Space, Escape, Return, UpArrow, DownArrow, RightArrow, LeftArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+		None, Space, Escape, UpArrow, DownArrow, RightArrow,
+		G, H, K, N
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Ended }
 
 	public struct Touch
 	{
 		public TouchPhase phase;
-		public Vector2 position;
 	}
 
 	public static class Input
@@ -103,14 +102,14 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int refreshRate;
 	}
 
 	public static class Screen
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { refreshRate = 60 }; } }
 	}
 
 	public static class QualitySettings
@@ -158,8 +157,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) { }
 	}
 }
 
