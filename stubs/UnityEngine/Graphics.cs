@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): graphics and sound are records, not output. Renderers know their bounds
-// and whether the camera sees them, animators remember what they play and send the events the host gives them,
-// particle systems and audio sources whether they play.
+// and whether the camera sees them, animators remember what they play and send the events the host gives them, audio
+// sources whether they play.
 using System;
 using System.Collections.Generic;
 
@@ -8,8 +8,7 @@ namespace UnityEngine
 {
 	public class Texture2D : Object
 	{
-		public int width, height;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Sprite : Object
@@ -123,7 +122,6 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		[NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		[NonSerialized] readonly Dictionary<Type, StateMachineBehaviour> behaviours = new Dictionary<Type, StateMachineBehaviour>();
 
 		// What the animator plays now (the console host shows it).
@@ -141,7 +139,6 @@ namespace UnityEngine
 			currentState = stateName;
 			if (events.ContainsKey(stateName)) playing.Add((this, stateName, Time.realtimeSinceStartup));
 		}
-		public void Play(string stateName, int layer) { Play(stateName); }
 		public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
 
 		// Each frame: the events of the states that have played long enough.
@@ -156,7 +153,7 @@ namespace UnityEngine
 				}
 		}
 		public void StopPlayback() { }
-		public void SetBool(string name, bool value) { bools[name] = value; }
+		public void SetBool(string name, bool value) { } // no state of the animator reads it here
 
 		// The controller asset's behaviour of that type: one for this animator.
 		public T GetBehaviour<T>() where T : StateMachineBehaviour, new()
@@ -170,19 +167,17 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public string currentClip { get; private set; }
-		public bool Play(string animation) { currentClip = animation; return true; }
+		public void Play(string animation) { currentClip = animation; }
 	}
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class AudioSource : Behaviour
 	{
-		public bool loop;
 		public bool mute;
 		[NonSerialized] bool playing, paused;
 		public bool isPlaying { get { return playing && !paused; } }
