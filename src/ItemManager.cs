@@ -157,11 +157,6 @@ public class ItemManager : MonoBehaviour
 				return null;
 		}
 
-		// the obstacle takes the place of what was there
-		if (itemSlot.item != null) {
-			Destroy(itemSlot.item.gameObject);
-		}
-
 		return itemSlot.platformBlock.PlaceObstacle(itemSlot, prefab);
 	}
 }

@@ -7,7 +7,7 @@ public class JumpOutOfDead : Pickup
 {
     protected override void OnTriggerEnter2D(Collider2D other)
     {
-        if (TagIsPlayer(other) && Collect())
+        if (TagIsPlayer(other))
         {
             Player p = GetPlayer(other);
             

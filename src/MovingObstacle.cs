@@ -4,7 +4,6 @@ using UnityEngine;
 public class MovingObstacle : MonoBehaviour
 {
 	public float speed = 2f;		// units a second, on top of the scrolling
-	public float rollSpeed = 180f;	// degrees a second
 
 	void Update()
 	{
@@ -12,6 +11,5 @@ public class MovingObstacle : MonoBehaviour
 			return;
 
 		transform.position = new Vector3(transform.position.x - speed * Time.deltaTime, transform.position.y, transform.position.z);
-		transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z + rollSpeed * Time.deltaTime);
 	}
 }

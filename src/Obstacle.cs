@@ -6,15 +6,12 @@ using UnityEngine;
 public class Obstacle : Item
 {
 	public bool isDeadly;
-	public float tripTiltAngle = 20f;	// how much it leans after the viking trips over it
 
-	// The viking tripped over it: it takes the bump and is knocked askew
+	// The viking tripped over it: it takes the bump
 	public void OnTrip()
 	{
 		if (!AudioManager.Instance.muteSfx)
 			AudioManager.Instance.bumpOnObject.Play();
-
-		transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, -tripTiltAngle);
 	}
 
 	// Removes it (the Exploder calls it once the explosion pieces are made)

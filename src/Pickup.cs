@@ -23,7 +23,6 @@ public class Pickup : Item
     private const float MagnetFlightTime = 0.3f;   // time a pickup caught by the mug magnet takes to reach the player
     private const float BarFlightTime = 0.6f;      // time a collected item takes to reach its HUD icon
 
-    private bool _collected;            // the body and the feet of the player can touch it in the same frame
     private Transform _magnetTarget;    // the player, while the mug magnet pulls this pickup
     private Vector3 _magnetOffset;      // where the pickup was, from the player, when the magnet caught it
     private float _magnetTime;
@@ -32,35 +31,19 @@ public class Pickup : Item
     {
         if (TagIsPlayer(other))
         {
-            if (!Collect())
-                return;
-
             GetPlayer(other).OnPickupMug();
             if (!AudioManager.Instance.muteSfx)
                 AudioManager.Instance.pickupMug.Play();
 
             Destroy(gameObject);
         }
-        else if (!_collected && _magnetTarget == null && other.GetComponent<MugMagnetZone>() != null)
+        else if (_magnetTarget == null && other.GetComponent<MugMagnetZone>() != null)
         {
             // caught by the magnet: fly to the player until he touches it
             _magnetTarget = GetPlayer(other).transform;
             _magnetOffset = transform.position - _magnetTarget.position;
             _magnetTime = 0f;
         }
-    }
-
-    /// <summary>
-    /// Takes the item once: false when it was already taken (the player's body and feet touching it in the same frame)
-    /// </summary>
-    protected bool Collect()
-    {
-        if (_collected)
-            return false;
-
-        _collected = true;
-        GetComponent<BoxCollider2D>().enabled = false;
-        return true;
     }
 
     private void LateUpdate()

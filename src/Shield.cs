@@ -9,7 +9,7 @@ public class Shield : Pickup
 
     protected override void OnTriggerEnter2D(Collider2D other)
     {
-        if (TagIsPlayer(other) && Collect())
+        if (TagIsPlayer(other))
         {
             Player p = GetPlayer(other);
             

@@ -10,7 +10,7 @@ public class TreasureChest : Pickup
 
     protected override void OnTriggerEnter2D(Collider2D other)
     {
-        if (TagIsPlayer(other) && Collect())
+        if (TagIsPlayer(other))
         {
             Player p = GetPlayer(other);
             

@@ -10,7 +10,7 @@ public class Trophy : Pickup
 
     protected override void OnTriggerEnter2D(Collider2D other)
     {
-        if (TagIsPlayer(other) && Collect())
+        if (TagIsPlayer(other))
         {
             Player p = GetPlayer(other);
             

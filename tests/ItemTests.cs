@@ -112,7 +112,11 @@ public class ItemTests
 		Assert.Equal("power_run", Anim(p));
 		Assert.True(Until(() => !p.isPowerRunActive, 4f));
 		float size = p.transform.localScale.x;
-		Take(Items.specialItems[6].prefab, () => p.isGiantPowerActive);
+		Assert.True(Until(() => Items.PlaceSpecialItem(Items.specialItems[6].prefab), 3f));
+		Object.FindObjectOfType<BeerBarrel>().transform.position = p.Feet.transform.position;
+		Host.Frames(1);
+		Assert.True(p.isGiantPowerActive);
+		Assert.Equal(1, p.numPickedBeerBarrel);     // touched by his body and his feet in one frame, taken once
 		Host.Wait(1);
 		Assert.True(p.transform.localScale.x > 2 * size);
 		Assert.True(Until(() => !p.isGiantPowerActive, 6f));

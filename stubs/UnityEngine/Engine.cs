@@ -15,7 +15,6 @@ namespace UnityEngine
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Object> pendingDestroy = new List<Object>();
-		static readonly List<KeyValuePair<float, Object>> delayedDestroy = new List<KeyValuePair<float, Object>>();
 		static readonly List<SceneEntry> scenes = new List<SceneEntry>();
 		static SceneEntry pendingLoad;
 		static bool building;
@@ -39,7 +38,6 @@ namespace UnityEngine
 			invokes.Clear();
 			coroutines.Clear();
 			pendingDestroy.Clear();
-			delayedDestroy.Clear();
 			pendingLoad = null;
 			Time.Reset();
 			Application.quitRequested = false;
@@ -73,12 +71,6 @@ namespace UnityEngine
 			iTween.Update();
 			CallAll(objects.ToArray(), "LateUpdate");
 
-			for (int i = delayedDestroy.Count - 1; i >= 0; i--)
-				if (delayedDestroy[i].Key <= Time.time)
-				{
-					pendingDestroy.Add(delayedDestroy[i].Value);
-					delayedDestroy.RemoveAt(i);
-				}
 			foreach (Object o in pendingDestroy.ToArray())
 				DestroyNow(o);
 			pendingDestroy.Clear();
@@ -172,11 +164,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Destroy(Object obj, float t)
+		internal static void Destroy(Object obj)
 		{
 			if (ReferenceEquals(obj, null) || obj.destroyed) return;
-			if (t > 0f) delayedDestroy.Add(new KeyValuePair<float, Object>(Time.time + t, obj));
-			else if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
+			if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
 		}
 
 		internal static bool IsPendingDestroy(GameObject go)
@@ -218,7 +209,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour mb, string method)
 		{
-			invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
+			invokes.RemoveAll(i => i.target == (object)mb && i.method == method);
 		}
 
 		static void RunInvokes()

@@ -133,9 +133,10 @@ namespace UnityEngine
 			triggers = newTriggers;
 		}
 
+		// Both colliders still there and on: a message that turned one off or destroyed it stops the others of the frame.
 		static bool Alive((Collider2D, Collider2D) pair)
 		{
-			return !pair.Item1.destroyed && !pair.Item2.destroyed
+			return !pair.Item1.destroyed && !pair.Item2.destroyed && pair.Item1.enabled && pair.Item2.enabled
 				&& !Engine.IsPendingDestroy(pair.Item1.gameObject) && !Engine.IsPendingDestroy(pair.Item2.gameObject);
 		}
 
