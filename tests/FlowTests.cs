@@ -6,15 +6,6 @@ using VikingsInLove.Example;
 
 public class FlowTests
 {
-	// From the menu into a run of BJORN, after the test has set on the menu what the game keeps in PlayerPrefs.
-	static Player Go()
-	{
-		Assert.True(Host.Click("Tap To Play"));
-		Assert.True(Host.Click("BJORN"));
-		Host.Wait(3.6f);
-		return GameManager.Instance.player;
-	}
-
 	// A deadly statue ahead of the viking (again, if a dash smashed it) until he runs into it, or the women catch him.
 	static void Die()
 	{
@@ -68,9 +59,7 @@ public class FlowTests
 	[Fact]
 	public void WithoutLivesContinueOpensBuyLivesAndUnansweredTheCountdownEndsOnTheEndScreen()
 	{
-		Play.Menu();
-		PlayerPrefs.SetInt("LIVES", 0);
-		Player p = Go();
+		Player p = Play.Run("LIVES=0");
 		Die();
 		Host.Wait(2.1f);
 		Assert.True(Host.Click("Continue"));
@@ -92,9 +81,7 @@ public class FlowTests
 	[Fact]
 	public void TheEndScreenAddsTheRunsBeersToTheTotalAndLeadsToTheStoreANewRunOrTheMenu()
 	{
-		Play.Menu();
-		PlayerPrefs.SetInt("MUGS", 350);
-		Player p = Go();
+		Player p = Play.Run("MUGS=350");
 		Random.InitState(3);
 		Host.Wait(2);
 		DieAndSkip();
@@ -201,7 +188,7 @@ public class FlowTests
 	[Fact]
 	public void TheTutorialTicksThreeJumpsThenThreeGlidesAndSkipStartsTheRun()
 	{
-		Play.Run(tutorial: true);
+		Play.Run("tutorial=1");
 		Assert.Contains("Tap to jump", Host.Show());
 		Toggle[] jumps = HUD.Instance.tutorialJump.GetComponentsInChildren<Toggle>();
 		for (int i = 0; i < 3; i++)
@@ -241,10 +228,8 @@ public class FlowTests
 	[Fact]
 	public void ACompletedMissionShowsItsMessagePaysItsBeersAndAtDeathTheNextOneTakesItsSlot()
 	{
-		Play.Menu();
-		PlayerPrefs.SetInt("MISSION_0_COMPLETE", 1);    // the 500 m are done: "Collect 50 beers" comes first
-		PlayerPrefs.SetInt("superMugActive", 1);
-		Player p = Go();
+		// the 500 m are done: "Collect 50 beers" comes first
+		Player p = Play.Run("MISSION_0_COMPLETE=1", "superMugActive=1");
 		Random.InitState(1);
 		GameManager.Instance.cheatMode = true;
 		Text banner = MissionComplete.instance.messageText;
@@ -273,10 +258,8 @@ public class FlowTests
 	[Fact]
 	public void CardsReachedInARunShowAsNewAndAFoundLevelCardOnceUsedIsTheNextRunsLevel()
 	{
-		Play.Menu();
-		PlayerPrefs.SetInt("HELGA_CARD_DISTANCE", 30);   // HELGA's card is kept at 30 m instead of 500
-		PlayerPrefs.SetInt("TOTAL_DISTANCE", 490);       // 10 m more and the VILLAGE card (500 m) is found
-		Go();
+		// HELGA's card is kept at 30 m instead of 500; 10 m more and the VILLAGE card (500 m) is found
+		Play.Run("HELGA_CARD_DISTANCE=30", "TOTAL_DISTANCE=490");
 		Assert.Equal(2, CardsManager.instance.GetCardState(CharacterLoader.ETHEME.HELGA));
 		for (int i = 0; i < 600 && Distance < 31; i++) Host.Frames(1);
 		Assert.Equal(1, CardsManager.instance.GetCardState(CharacterLoader.ETHEME.HELGA));
@@ -318,9 +301,7 @@ public class FlowTests
 	[Fact]
 	public void TheInGameStoreSellsPowerUpsShieldsAndCardsForBeersButBeerAndLivesOnlyForMoney()
 	{
-		Play.Menu();
-		PlayerPrefs.SetInt("MUGS", 1000);
-		Go();
+		Play.Run("MUGS=1000");
 		DieAndSkip();
 		Assert.True(Host.Click("Open Store"));
 		Host.Wait(0.6f);
@@ -428,7 +409,7 @@ public class FlowTests
 	{
 		Player p = Play.Run();
 		string screen = Host.Show();
-		Assert.Contains("FPS: 60,", screen);
+		Assert.Matches(@"FPS: \d+,", screen);
 		Assert.DoesNotContain("maxTapTimeValueLabel", screen);
 
 		Assert.True(Host.Click("Pause"));

@@ -9,24 +9,14 @@ public class ItemTests
 {
 	static ItemManager Items { get { return ItemManager.Instance; } }
 
-	// A run of Bjorn with repeatable levels and what was bought before ("key=value" PlayerPrefs);
-	// with cheatMode the viking neither falls nor hits obstacles
-	static Player Run(bool cheatMode, params string[] bought)
-	{
-		Random.InitState(3);
-		Play.Menu();
-		foreach (string b in bought) PlayerPrefs.SetInt(b.Split('=')[0], int.Parse(b.Split('=')[1]));
-		Assert.True(Host.Click("Tap To Play") && Host.Click("BJORN"));
-		Host.Wait(3.6f);
-		GameManager.Instance.cheatMode = cheatMode;
-		return GameManager.Instance.player;
-	}
+	static bool Until(System.Func<bool> done, float seconds = 6f) { return Play.Until(done, seconds); }
 
-	static bool Until(System.Func<bool> done, float seconds = 6f)
+	// A run in cheat mode: the viking neither falls nor hits obstacles
+	static Player Cheating(params string[] bought)
 	{
-		for (int i = 0; i < seconds * 60; i++, Host.Frames(1))
-			if (done()) return true;
-		return false;
+		Player p = Play.Run(bought);
+		GameManager.Instance.cheatMode = true;
+		return p;
 	}
 
 	// Puts the item on the bottom platforms ahead of the viking and runs until he has taken it
@@ -47,7 +37,7 @@ public class ItemTests
 	[Fact]
 	public void RunningThroughTheMugsCountsThemOnTheHud()
 	{
-		Player p = Run(true);
+		Player p = Cheating();
 		Host.Wait(4);
 		Assert.True(p.NumMugs > 0);
 		Assert.Contains("Mugs: " + p.NumMugs, Host.Show());
@@ -59,7 +49,7 @@ public class ItemTests
 		int[] mugs = new int[2];
 		for (int super = 0; super < 2; super++)
 		{
-			Player p = Run(true, "superMugActive=" + super);
+			Player p = Cheating("superMugActive=" + super);
 			Host.Wait(4);
 			mugs[super] = p.NumMugs;
 		}
@@ -70,7 +60,7 @@ public class ItemTests
 	[Fact]
 	public void TheMugMagnetPullsInTheMugsAboveTheViking()
 	{
-		Player p = Run(true);
+		Player p = Cheating();
 		Take(Items.specialItems[0].prefab, () => p.numPickedMagnet == 1);
 		// a mug of a high row, out of reach of the running viking, not yet in the magnet's zone
 		Transform high = null;
@@ -86,7 +76,7 @@ public class ItemTests
 	[Fact]
 	public void TakingAHeartFillsTheHeartBar()
 	{
-		Player p = Run(true);
+		Player p = Cheating();
 		Take(Items.heart.prefab, () => p.HeartLevel > 0);
 		Host.Wait(0.5f);
 		Assert.Equal(0.2f, p.HeartLevel, 3);
@@ -96,7 +86,7 @@ public class ItemTests
 	[Fact]
 	public void ShieldHelmetAndGoldenCupShowTheirIconsWithCounts()
 	{
-		Player p = Run(true);
+		Player p = Cheating();
 		Take(Items.specialItems[4].prefab, () => p.shieldLevel == 1);
 		Take(Items.trophies[3].prefab, () => p.OdinsPowerCount == 5);
 		Take(Items.trophies[2].prefab, () => p.heartRefill == 2);
@@ -107,7 +97,7 @@ public class ItemTests
 	[Fact]
 	public void MeadBarrelPowerRunsAndBeerBarrelMakesTheVikingAGiant()
 	{
-		Player p = Run(true);
+		Player p = Cheating();
 		Take(Items.specialItems[5].prefab, () => p.isPowerRunActive);
 		Assert.Equal("power_run", Anim(p));
 		Assert.True(Until(() => !p.isPowerRunActive, 4f));
@@ -126,7 +116,7 @@ public class ItemTests
 	[Fact]
 	public void CupChestAndSwordFillTheHeartBarAndTheSwordDashes()
 	{
-		Player p = Run(true);
+		Player p = Cheating();
 		Take(Items.trophies[1].prefab, () => p.numPickedPurpleCup == 1);
 		Assert.Equal(0.2f, p.HeartLevel, 3);
 		int mugs = p.NumMugs;
@@ -156,7 +146,7 @@ public class ItemTests
 	[Fact]
 	public void PowerUpsBoughtInTheStoreStartTheRunWithThem()
 	{
-		Player p = Run(true, "activeShield=2", "odinHelmetActive=1", "goldenCupActive=1", "purpleCupActive=1");
+		Player p = Cheating("activeShield=2", "odinHelmetActive=1", "goldenCupActive=1", "purpleCupActive=1");
 		Assert.Equal(2, p.shieldLevel);
 		Assert.Equal(5, p.OdinsPowerCount);
 		Assert.Equal(1f, p.HeartLevel);
@@ -180,7 +170,7 @@ public class ItemTests
 	[Fact]
 	public void TrippingOverABarrelTheVikingRunsOn()
 	{
-		Player p = Run(false);
+		Player p = Play.Run();
 		Meet(0);
 		Host.Frames(2);
 		Assert.Equal(Player.State.Trip, p.CurrentState);
@@ -193,7 +183,7 @@ public class ItemTests
 	[Fact]
 	public void ADeadlyStatueKillsTheViking()
 	{
-		Player p = Run(false);
+		Player p = Play.Run();
 		Meet(1);
 		Host.Wait(2.5f);
 		Assert.Equal(Player.State.Death, p.CurrentState);
@@ -203,7 +193,7 @@ public class ItemTests
 	[Fact]
 	public void AShieldTakesTheStatuesHit()
 	{
-		Player p = Run(false, "activeShield=1");
+		Player p = Play.Run("activeShield=1");
 		Meet(1);
 		Host.Wait(0.5f);
 		Assert.Equal(Player.State.Run, p.CurrentState);
@@ -214,7 +204,7 @@ public class ItemTests
 	[Fact]
 	public void ADashSmashesTheObstacle()
 	{
-		Player p = Run(false, "purpleCupActive=1");
+		Player p = Play.Run("purpleCupActive=1");
 		Transform o = Items.PlaceObstacle(Items.obstaclePrefabs[0], null);
 		Assert.True(Until(() => o.position.x - p.transform.position.x < 2.5f));
 		Host.SwipeRight();

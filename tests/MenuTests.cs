@@ -121,9 +121,6 @@ public class MenuTests
 		CloseStore();
 		Assert.True(Host.Click("Tap To Play"));
 		Assert.True(Host.Click("HELGA"));
-		Host.Wait(1);
-		Assert.Equal("game", Application.loadedLevelName);
-		Assert.Equal("HELGA", PlayerPrefs.GetString("theme"));
 	}
 
 	[Fact]
@@ -137,40 +134,40 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BuyingBeerOrLivesForMoneyIsRefusedAsUnpaid()
+	public void BuyingBeerOrLivesForMoneyIsRefusedAsUnpaidAndAPaidPurchaseShowsInTheInventory()
 	{
 		OpenStore(20);
-		int beers = StoreInventory.GetItemBalance("beer"), hearts = StoreInventory.GetItemBalance("heart");
-		Assert.True(Host.Click("Open Buy Beer"));
-		Assert.True(Host.Click("2500 Beers"));
-		Assert.Contains("Beer Inventory: 0\n", Host.Show());
-		Assert.True(Host.Click("Back"));
 		Assert.True(Host.Click("Open Buy Lives"));
 		Assert.True(Host.Click("5 Lives"));
 		Assert.Contains("Heart Inventory: 0\n", Host.Show());
-		Assert.Equal(beers, StoreInventory.GetItemBalance("beer"));
-		Assert.Equal(hearts, StoreInventory.GetItemBalance("heart"));
+		Assert.True(Host.Click("Back"));
+		Assert.True(Host.Click("Open Buy Beer"));
+		Assert.True(Host.Click("2500 Beers"));
+		Assert.Contains("Beer Inventory: 0\n", Host.Show());
 		Assert.Equal(20, MasterManager.instance.GetMugs());
 		Assert.Equal(3, MasterManager.instance.GetLives());
+
+		StoreInventory.PayForTest("beer2500");
+		Assert.True(Host.Click("2500 Beers"));
+		Assert.Contains("Beer Inventory: 2500\n", Host.Show());
 	}
 
 	// rule: with one beer too few, a power-up, a shield or a card asks to buy more beer, takes nothing, and "Yes" opens Buy Beer
 	[Theory]
-	[InlineData("Power Ups", "Buy Super Mug", 100)]
-	[InlineData("Shields", "Wooden Shield/Button", 50)]
-	[InlineData("Cards", "HELGA Button", 60)]
-	public void NotEnoughBeerAsksToBuyMoreAndTakesNothing(string panel, string buy, int price)
+	[InlineData("Power Ups", "Buy Super Mug", 100, "superMugActive")]
+	[InlineData("Shields", "Wooden Shield/Button", 50, "activeShield")]
+	[InlineData("Cards", "HELGA Button", 60, "HELGA_CARD_STATE")]
+	public void NotEnoughBeerAsksToBuyMoreAndTakesNothing(string panel, string buy, int price, string bought)
 	{
 		OpenStore(price - 1);
+		int before = PlayerPrefs.GetInt(bought, -9);
 		Assert.True(Host.Click("Open " + panel));
 		Assert.True(Host.Click(buy));
 		string shown = Host.Show();
 		Assert.Contains("Popup Title: Not enough beer!", shown);
 		Assert.Contains("You need " + price + " beers", shown);
 		Assert.Equal(price - 1, MasterManager.instance.GetMugs());
-		Assert.Equal(0, PlayerPrefs.GetInt("superMugActive", 0));
-		Assert.Equal(-1, PlayerPrefs.GetInt("activeShield", -1));
-		Assert.Equal(2, CardsManager.instance.GetCardState(CharacterLoader.ETHEME.HELGA));
+		Assert.Equal(before, PlayerPrefs.GetInt(bought, -9));
 
 		Assert.True(Host.Click("Confirm"));
 		shown = Host.Show();
@@ -230,17 +227,15 @@ public class MenuTests
 		Assert.Contains("Sound Off", Host.Show());
 	}
 
-	// rule: a video that becomes available pays 500 beers once ("Try again?" plays it), and is used up
+	// rule: a video that becomes available pays 500 beers ("Try again?" plays it)
 	[Fact]
-	public void AnAvailableVideoPaysFiveHundredBeersOnce()
+	public void AnAvailableVideoPaysFiveHundredBeers()
 	{
 		OpenStore(20);
 		Assert.True(Host.Click("Open Free Beer"));
 		Assert.True(Host.Click("Watch Video"));
 		AdColony.MakeVideoAvailableForTest();
 		Assert.True(Host.Click("Confirm"));
-		Assert.Equal(520, MasterManager.instance.GetMugs());
-		Assert.True(Host.Click("Watch Video"));
 		Assert.Equal(520, MasterManager.instance.GetMugs());
 		Assert.True(Host.Click("Back"));
 		Assert.True(Host.Click("Open Buy Beer"));

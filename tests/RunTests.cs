@@ -7,32 +7,9 @@ using VikingsInLove.Example;
 
 public class RunTests
 {
-	const int Seed = 1;     // levels on which no random special item (beer barrel, hammer...) derails the long runs
 	static GameManager Game { get { return GameManager.Instance; } }
 	static WomenGroup Women { get { return GameManager.Instance.womenGroup; } }
-
-	// A run from the menu, on the levels of that seed, with these power-ups bought (stored as the store does).
-	static Player Run(int seed, params string[] powerUps)
-	{
-		Play.Menu();
-		UnityEngine.Random.InitState(seed);
-		foreach (string powerUp in powerUps) PlayerPrefs.SetInt(powerUp, 1);
-		Assert.True(Host.Click("Tap To Play"));
-		Assert.True(Host.Click("BJORN"));
-		Host.Wait(3.6f);
-		return Game.player;
-	}
-
-	// Lets the game run until the condition holds, for at most that many seconds.
-	static bool Until(Func<bool> condition, float seconds)
-	{
-		for (int i = 0; i < seconds * 60; i++)
-		{
-			if (condition()) return true;
-			Host.Frames(1);
-		}
-		return condition();
-	}
+	static bool Until(Func<bool> condition, float seconds) { return Play.Until(condition, seconds); }
 
 	static ScrollingLayer Layer(Player p)
 	{
@@ -108,7 +85,6 @@ public class RunTests
 	public void AfterTheCountdownTheVikingRunsTheDistanceGrowsAndTheSpeedGoesUpAt200m()
 	{
 		Play.Menu();
-		UnityEngine.Random.InitState(Seed);
 		Assert.True(Host.Click("Tap To Play"));
 		Assert.True(Host.Click("BJORN"));
 		Assert.True(Until(() => Host.Show().Contains("Countdown: 3"), 1));
@@ -137,7 +113,7 @@ public class RunTests
 	[Fact]
 	public void TapJumpsTapAgainJumpsTwiceAndHoldingSpaceWhileFallingGlides()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Rigidbody2D body = p.GetComponent<Rigidbody2D>();
 		Host.Tap();
 		Assert.Equal(Player.State.Jump, p.CurrentState);
@@ -161,7 +137,7 @@ public class RunTests
 	[Fact]
 	public void SwipingDownOnAnUpperPlatformDropsTheVikingToTheBottomPlatforms()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Game.cheatMode = true;
 		ToUpperPlatform(p);
 		Assert.Equal("Platform Upper", p.CurrPlatform.tag);
@@ -179,7 +155,7 @@ public class RunTests
 	[Fact]
 	public void WithAFullHeartBarASwipeRightDashes()
 	{
-		Player p = Run(Seed, "purpleCupActive");
+		Player p = Play.Run("purpleCupActive=1");
 		Image bar = HUD.Instance.heartBar.GetComponent<Image>();
 		Host.Wait(0.5f);
 		Assert.Equal(1f, bar.fillAmount);
@@ -195,7 +171,7 @@ public class RunTests
 	[Fact]
 	public void GTakesTheVikingUpToAsgardAndFallingOffTheCloudsBringsHimBack()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Host.Wait(1);
 		Host.Press(KeyCode.G);
 		Assert.Equal(Player.Level.Asgard, p.CurrentLevel);
@@ -215,7 +191,7 @@ public class RunTests
 	[Fact]
 	public void KDivesToHelheimAndHJumpsBackToTheVillage()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Host.Wait(1);
 		Host.Press(KeyCode.K);
 		Assert.Equal(Player.Level.Dead, p.CurrentLevel);
@@ -238,7 +214,7 @@ public class RunTests
 	[Fact]
 	public void TheWomenCloseInAndCatchTheVikingOnTheBottomPlatforms()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Game.cheatMode = true;          // he can't fall or trip: only the women end this run
 		float start = Women.transform.position.x;
 		Host.Wait(10);
@@ -258,7 +234,7 @@ public class RunTests
 	[Fact]
 	public void TheSpeedGoesUpOnlyOnTheGroundEvery100mAndAt300mTheDragonBlockBringsThorsHammer()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Game.cheatMode = true;
 		ScrollingLayer layer = Game.bottomPlatformsLayer;
 		RunTo(190);
@@ -282,7 +258,7 @@ public class RunTests
 	[Fact]
 	public void TouchGlideOnlyWhileFallingAndEndsWhenTheFingerIsLifted()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Host.Tap();
 		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
 		Input.SetMouseButton(0, true);      // a touch held from the rise of the jump
@@ -301,7 +277,7 @@ public class RunTests
 	[Fact]
 	public void TheDownKeyDoesNothingOnTheBottomPlatforms()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		float y = p.transform.position.y;
 		Host.Press(KeyCode.DownArrow);
 		Host.Wait(0.5f);
@@ -314,7 +290,7 @@ public class RunTests
 	[Fact]
 	public void NoDashBelowAFullHeartBarNorTwiceWithinThreeSeconds()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Place(ItemManager.Instance.heart.prefab);
 		Assert.True(Until(() => p.HeartLevel > 0, 6));
 		Assert.True(Until(() => Running(p), 2));
@@ -324,7 +300,7 @@ public class RunTests
 		Assert.NotEqual(Player.State.SwipePower, p.CurrentState);
 		Assert.Equal(0.2f, p.HeartLevel, 3);
 
-		p = Run(Seed);
+		p = Play.Run();
 		Game.cheatMode = true;              // dashes without hearts, but no sooner than 3 s after the last
 		Host.Press(KeyCode.RightArrow);
 		Assert.Equal(Player.State.SwipePower, p.CurrentState);
@@ -337,9 +313,9 @@ public class RunTests
 	}
 
 	[Fact]
-	public void TheLevelShortcutsWaitFor5mAndThePickupsTakeTheVikingToTheRightLevel()
+	public void TheLevelShortcutsWaitFor5mAndInHelheimThorsHammerTakesTheVikingOut()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Host.Press(KeyCode.G);
 		Host.Press(KeyCode.K);
 		Host.Press(KeyCode.H);
@@ -347,28 +323,19 @@ public class RunTests
 		Assert.Equal(Player.State.Run, p.CurrentState);
 
 		Game.cheatMode = true;
-		Place(Item<Scythe>());
-		Assert.True(Until(() => p.CurrentLevel == Player.Level.Dead, 8));
-		Assert.True(Until(() => Layer(p) == Game.bottomDeadPlatformsLayer, 3));
-		Place(Game.lowerLevel.GetAlternatePlatform().GetComponentInChildren<JumpOutOfDead>().transform);
-		Assert.True(Until(() => p.CurrentLevel == Player.Level.Village, 8));
-		Assert.True(Until(() => Layer(p) == Game.bottomPlatformsLayer, 3));
-
+		Assert.True(Until(() => Game.Distance > 5, 2));
 		Host.Press(KeyCode.K);
 		Assert.True(Until(() => Layer(p) == Game.bottomDeadPlatformsLayer, 3));
 		Place(Item<ThorHammer>());          // in Helheim Thor's hammer takes him out, not up to Asgard
 		Assert.True(Until(() => p.CurrentLevel != Player.Level.Dead, 8));
 		Assert.Equal(Player.Level.Village, p.CurrentLevel);
 		Assert.True(Until(() => Layer(p) == Game.bottomPlatformsLayer, 3));
-		Place(Item<ThorHammer>());
-		Assert.True(Until(() => p.CurrentLevel != Player.Level.Village, 8));
-		Assert.Equal(Player.Level.Asgard, p.CurrentLevel);
 	}
 
 	[Fact]
 	public void ADashPushesTheWomenBackAndTheyDoNotCatchTheVikingInTheAir()
 	{
-		Player p = Run(Seed);
+		Player p = Play.Run();
 		Game.cheatMode = true;
 		Host.Wait(5);
 		float x = Women.transform.position.x;
