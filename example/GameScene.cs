@@ -38,6 +38,8 @@ namespace VikingsInLove.Example
 			GameObject managers = Make.Obj("GameManager");
 			GameManager gm = managers.AddComponent<GameManager>();
 			TutorialManager tutorial = managers.AddComponent<TutorialManager>();
+			// the scene's value: HUD.Start reads it before TutorialManager.Start sets the player's choice
+			tutorial.isOnTutorial = true;
 			ItemManager im = managers.AddComponent<ItemManager>();
 			gm.player = player;
 			gm.scrollingLayers = layers;

@@ -1,5 +1,6 @@
 // The console host's part of Unity: it loads the scenes it builds, runs 60 frames a second of game time
 // and delivers keys, taps, swipes and clicks; it prints what the screen shows.
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -78,13 +79,26 @@ namespace VikingsInLove.Example
 		public static bool Click(string name)
 		{
 			foreach (Button b in Object.FindObjectsOfType<Button>())
-				if (b.isActiveAndEnabled && b.interactable && Matches(b.transform, name))
+				if (Clickable(b) && Matches(b.transform, name))
 				{
 					b.onClick.Invoke();
 					Frames(1);
 					return true;
 				}
 			return false;
+		}
+
+		// Active, interactable and not at zero scale: a button one can touch.
+		static bool Clickable(Button b)
+		{
+			return b.isActiveAndEnabled && b.interactable && !ZeroScale(b.transform);
+		}
+
+		// At zero scale on an axis, counted up through its parents: it has no area on the screen.
+		static bool ZeroScale(Transform t)
+		{
+			Vector3 scale = t.lossyScale;
+			return scale.x == 0 || scale.y == 0;
 		}
 
 		static bool Matches(Transform t, string path)
@@ -101,7 +115,7 @@ namespace VikingsInLove.Example
 			StringBuilder sb = new StringBuilder();
 			sb.AppendLine("== " + Application.loadedLevelName + " ==");
 			foreach (Text t in Object.FindObjectsOfType<Text>())
-				if (t.isActiveAndEnabled && t.text.Trim().Length > 0 && t.name != "Label")
+				if (t.isActiveAndEnabled && !ZeroScale(t.transform) && t.text.Trim().Length > 0 && t.name != "Label")
 					sb.AppendLine("  " + (Generic(t.name) ? t.transform.parent.name + "/" : "") + t.name + ": " + t.text.Replace("\n", " "));
 			StringBuilder checks = new StringBuilder();
 			foreach (Toggle t in Object.FindObjectsOfType<Toggle>())
@@ -115,13 +129,56 @@ namespace VikingsInLove.Example
 			if (playing.Length > 0) sb.AppendLine("  playing:" + playing);
 			StringBuilder buttons = new StringBuilder();
 			foreach (Button b in Object.FindObjectsOfType<Button>())
-				if (b.isActiveAndEnabled && b.interactable)
+				if (Clickable(b))
 				{
 					Transform label = b.transform.Find("Label");
 					string text = label != null && label.gameObject.activeSelf ? label.GetComponent<Text>().text : b.name;
 					buttons.Append(" [" + b.name + (text != b.name ? " \"" + text + "\"" : "") + "]");
 				}
 			if (buttons.Length > 0) sb.AppendLine("  buttons:" + buttons);
+			Player viking = GameManager.Instance != null ? GameManager.Instance.player : null;
+			if (viking != null && viking.CurrentState != Player.State.Idle && viking.CurrentState != Player.State.Death
+				&& viking.CurrentState != Player.State.CaughtByWomen)
+				sb.AppendLine("  ahead:" + Ahead(viking));     // in a run
+			return sb.ToString();
+		}
+
+		// What the camera sees to the right of the viking, nearest first, in metres in front of him: the gaps in the
+		// row of platforms he runs on (the highest top under his feet) and the items (mugs, hearts, power-ups, obstacles).
+		static string Ahead(Player viking)
+		{
+			float front = viking.GetComponent<Collider2D>().bounds.max.x, feet = viking.Feet.GetComponent<Collider2D>().bounds.min.y;
+			float right = Camera.main.ViewportToWorldPoint(new Vector3(1, 0, 0)).x;
+			List<KeyValuePair<float, string>> seen = new List<KeyValuePair<float, string>>();
+			foreach (Item item in Object.FindObjectsOfType<Item>())
+			{
+				Renderer r = item.GetComponent<Renderer>();
+				if (r != null && r.isVisible && r.bounds.min.x > front) seen.Add(new KeyValuePair<float, string>(r.bounds.min.x - front, item.name));
+			}
+			List<Bounds> platforms = new List<Bounds>();
+			float top = float.MinValue;
+			foreach (BoxCollider2D c in Object.FindObjectsOfType<BoxCollider2D>())
+			{
+				Bounds b = c.bounds;
+				if (c.isActiveAndEnabled && !c.isTrigger && (c.tag == "Platform Bottom" || c.tag == "Platform Upper")
+					&& b.max.x > front && b.min.x < right && b.max.y <= feet + 0.1f)
+				{
+					platforms.Add(b);
+					top = Mathf.Max(top, b.max.y);
+				}
+			}
+			platforms.RemoveAll(b => b.max.y < top - 0.3f);
+			platforms.Sort((a, b) => a.min.x.CompareTo(b.min.x));
+			float reach = front;
+			foreach (Bounds b in platforms)
+			{
+				if (b.min.x > reach + 0.05f) seen.Add(new KeyValuePair<float, string>(reach - front, "gap"));
+				reach = Mathf.Max(reach, b.max.x);
+			}
+			if (reach < right) seen.Add(new KeyValuePair<float, string>(reach - front, "gap"));
+			seen.Sort((a, b) => a.Key.CompareTo(b.Key));
+			StringBuilder sb = new StringBuilder();
+			foreach (KeyValuePair<float, string> s in seen) sb.Append((sb.Length > 0 ? ", " : " ") + s.Value + " " + Mathf.RoundToInt(s.Key) + " m");
 			return sb.ToString();
 		}
 

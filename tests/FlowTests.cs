@@ -35,6 +35,8 @@ public class FlowTests
 	{
 		Player p = Play.Run();
 		Die();
+		Assert.False(Host.Click("Continue"));       // the panel grows in later: at zero scale it can't be touched
+		Assert.DoesNotContain("Continue", Host.Show());
 		Host.Wait(2.1f);
 		string screen = Host.Show();
 		Assert.Contains("Continue?: Continue?", screen);
@@ -190,6 +192,7 @@ public class FlowTests
 	{
 		Play.Run("tutorial=1");
 		Assert.Contains("Tap to jump", Host.Show());
+		Assert.DoesNotContain("[Pause", Host.Show());
 		Toggle[] jumps = HUD.Instance.tutorialJump.GetComponentsInChildren<Toggle>();
 		for (int i = 0; i < 3; i++)
 		{

@@ -213,7 +213,7 @@ public class MenuTests
 		Host.Wait(1.5f);
 		Assert.True(Host.Click("Tap To Play"));
 		Assert.True(Host.Click("BJORN"));
-		Host.Wait(1);
+		Host.Wait(3.6f);                // the pause button shows once the run starts
 		Assert.True(Host.Click("Pause"));
 		Assert.True(Host.Click("Main Menu"));
 		Host.Wait(1);

@@ -359,7 +359,8 @@ public class RunTests
 	public void RunningIntoAGapTheVikingFallsInTheWaterAndDies()
 	{
 		Player p = Play.Run();
-		Assert.True(Until(() => p.CurrentState == Player.State.Death, 20));
+		Assert.True(Until(() => Host.Show().Contains(" gap 1 m"), 20));     // show names the gap ahead of him
+		Assert.True(Until(() => p.CurrentState == Player.State.Death, 3));
 		Assert.Equal(1, p.numFallWater);
 		Assert.Equal("die", p.GetComponent<Animator>().currentState);
 		Host.Wait(2.1f);

@@ -20,15 +20,14 @@ public static class AdColony
 		return videosAvailable > 0 && zones.Contains(zone_id);
 	}
 
-	// Plays an available video (it is used up) and reports the reward; false when there is none.
-	public static bool ShowV4VC(bool popup, string zone_id)
+	// Plays an available video (it is used up) and reports the reward.
+	public static void ShowV4VC(bool popup, string zone_id)
 	{
 		if (!IsV4VCAvailable(zone_id))
-			return false;
+			return;
 		videosAvailable--;
 		if (OnV4VCResult != null)
 			OnV4VCResult(true, zone_id, 1);
-		return true;
 	}
 
 	// For tests only: one rewarded video becomes available in every configured zone.

@@ -86,8 +86,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class AsyncOperation : YieldInstruction { }
-
 	public static class Application
 	{
 		public static int targetFrameRate { get; set; }
@@ -96,7 +94,7 @@ namespace UnityEngine
 		public static bool quitRequested { get; internal set; }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static void LoadLevel(int index) { Engine.RequestLoad(index); }
-		public static AsyncOperation LoadLevelAsync(string name) { Engine.RequestLoad(name); return new AsyncOperation(); }
+		public static void LoadLevelAsync(string name) { Engine.RequestLoad(name); }
 		public static void Quit() { quitRequested = true; }
 	}
 
