@@ -4,12 +4,11 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using VikingsInLove.Example;
+using static Play;
 
 public class ItemTests
 {
 	static ItemManager Items { get { return ItemManager.Instance; } }
-
-	static bool Until(System.Func<bool> done, float seconds = 6f) { return Play.Until(done, seconds); }
 
 	// A run in cheat mode: the viking neither falls nor hits obstacles
 	static Player Cheating(params string[] bought)

@@ -1,15 +1,14 @@
 // The run in the game scene: countdown, distance and speed, jumps and glides, switching down, the dash,
 // the ways to Asgard and Helheim and back, and the women's catch.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using VikingsInLove.Example;
+using static Play;
 
 public class RunTests
 {
 	static GameManager Game { get { return GameManager.Instance; } }
 	static WomenGroup Women { get { return GameManager.Instance.womenGroup; } }
-	static bool Until(Func<bool> condition, float seconds) { return Play.Until(condition, seconds); }
 
 	static ScrollingLayer Layer(Player p)
 	{
