@@ -324,8 +324,8 @@ namespace VikingsInLove.Example
 			bottom.addBlocks = false;
 			Space(bottom, 3f, 4f);	// from the first platform's middle: gaps of 1 to 2
 			Repeat("Near Layer", t, BottomY - LevelStep - 1.2f);
-			Repeat("Background Layer", t, 0);
-			Repeat("Background 2 Layer", t, 2f);
+			Repeat("Background Layer", t, -LevelStep);
+			Repeat("Background 2 Layer", t, 2f - LevelStep);
 			Make.Sprite("Fog Layer", t, 0, BottomY - LevelStep, 18f, 2f);
 
 			PlatformBlock alternate = PlatformBlock("Dead Dragon Block", "Platform Bottom", 4, 0, 0.6f, "Dragon Block");

@@ -51,7 +51,7 @@ public class Exploder : MonoBehaviour
 				SpriteRenderer spriteRenderer = gSlice.AddComponent<SpriteRenderer>();
 				spriteRenderer.sprite = slicedSprite;
 				gSlice.transform.localScale = transform.localScale;
-				gSlice.transform.localPosition = new Vector3(j * spriteRenderer.bounds.size.x, i * spriteRenderer.bounds.size.y);
+				gSlice.transform.localPosition = new Vector3((j + 0.5f) * spriteRenderer.bounds.size.x, (i + 0.5f) * spriteRenderer.bounds.size.y) + GetComponent<Renderer>().bounds.min - transform.position;
 				Rigidbody2D rb2D = gSlice.AddComponent<Rigidbody2D>();
 				rb2D.mass = Random.Range(1.0f - MassDelta, 1.0f + MassDelta);
 				rb2D.gravityScale = ExplosionGravity;

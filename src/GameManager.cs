@@ -239,7 +239,7 @@ public class GameManager : MonoBehaviour
 		upperPlatformsLayer.addBlocks = false;
 		bottomDeadPlatformsLayer.addBlocks = true;
 		bottomDeadPlatformsLayer.AddBlock (diveToDeadBlock, true, 0);
-		distanceToNextAlternatePlatform = lowerLevel.distanceToAppearAlternatePlatform;
+		distanceToNextAlternatePlatform = (int)Distance + lowerLevel.distanceToAppearAlternatePlatform;
 	}
 
 	public void OnPlayerJumpToClouds(float jumpTime)
@@ -288,7 +288,7 @@ public class GameManager : MonoBehaviour
 		bottomPlatformsLayer.AddBlock (fallFromCloudsBlock, true, 0);
 
 		womenGroup.GoToFarthestPosition();
-		distanceToNextAlternatePlatform = midLevel.distanceToAppearAlternatePlatform;
+		distanceToNextAlternatePlatform = (int)Distance + midLevel.distanceToAppearAlternatePlatform;
 
 		Invoke ("OnPlayerJumpBackFromDeadEnd", jumpTime);
 	}
@@ -617,7 +617,8 @@ public class GameManager : MonoBehaviour
 			//Lets measure the speed
 			currScrollSpeed = (distance - prevDist) / Time.deltaTime;
 
-			MasterManager.instance.cardsManager.CheckUnlockCharCards((int)distance);
+			if(MasterManager.instance != null)
+				MasterManager.instance.cardsManager.CheckUnlockCharCards((int)distance);
 		}
 	}
 

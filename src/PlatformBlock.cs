@@ -211,6 +211,10 @@ public class PlatformBlock : CompoundBlock
     if (freeObstaclePositions != null) // already calculated
       return;
 
+    // calculate item positions in case it hasn't been done before
+    if (itemPositions == null)
+      CalculateItemPositions();
+
     float biggestExtent = CalculateBiggestObstacleExtent();
     ItemManager.ItemPositioning itemPositioning = ItemManager.Instance.itemPositioning;
     ItemManager.ObstaclePositioning obstaclePositioning = ItemManager.Instance.obstaclePositioning;
@@ -253,7 +257,7 @@ public class PlatformBlock : CompoundBlock
     ItemSlot chosenItemSlot = (ItemSlot) itemPositions[0][obstacleSlot];
     Transform oldStatueTr = null;
     foreach(Transform tr in placedObstacles) {
-      if (tr.position.x == chosenItemSlot.x) {
+      if (Mathf.Approximately(tr.position.x, Bounds.min.x + chosenItemSlot.x)) {
         oldStatueTr = tr;
         break;
       }

@@ -28,7 +28,7 @@ public class PlatformTrigger : MonoBehaviour
 
   void OnTriggerExit2D(Collider2D col)
   {
-    if (!parentCollider.isTrigger)
+    if (parentCollider.isTrigger)
       return;
 
     if (col.tag.Equals("FootCollider")) {

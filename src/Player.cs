@@ -373,7 +373,7 @@ public class Player : MonoBehaviour {
 		AudioManager.Instance.pickupSpecial.Play();
 		PlayFxPickup(item, Player.EPICKUPFX.BLUEFIREWORKS);
 		if (item != null)
-			HUD.Instance.itemIcons.AddItemIcon(Pickup.EPICKUP.MAGNET, item, duration, false);
+			HUD.Instance.itemIcons.AddItemIcon(Pickup.EPICKUP.MAGNET, item, superMagnetActive ? 2f * duration : duration, false);
 	}
 
 	public void OnPickupMug() {
@@ -574,7 +574,8 @@ public class Player : MonoBehaviour {
         }
         
         if (!canUsePowerRun || CurrentState == State.SwipePower || isPowerRunActive || _hasSword) {
-            Destroy(item.gameObject);
+            if (item != null)
+                Destroy(item.gameObject);
 		} else {
 			isPowerRunActive = true;
             animator.Play("power_run");
@@ -627,6 +628,7 @@ public class Player : MonoBehaviour {
 		if (jumpState != JumpState.Glide) {
 			timeGlideStarted = Time.time;
 			glideCallbackCalled = false;
+			numGlide++;
 		}
 		if (!glideCallbackCalled && Time.time - timeGlideStarted >= TutorialGlideMinTime) {
 			GameManager.Instance.OnPlayerGlide();
@@ -635,7 +637,6 @@ public class Player : MonoBehaviour {
 		GetComponent<Rigidbody2D>().drag = drag;
 		animator.Play("glide");
 		jumpState = JumpState.Glide;
-		numGlide++;
 	}
 
 	public bool Boost(float time = 0.4f) {
@@ -721,6 +722,7 @@ public class Player : MonoBehaviour {
 	private void CheckForBoostCancel(float f = 0) {
 		if (CurrentState != State.SwipePower) {
 			LeanTween.cancel(gameObject);
+			CancelInvoke("OnBoostEnding");
 			OnBoostEnding();
 		}
 	}
@@ -929,6 +931,7 @@ public class Player : MonoBehaviour {
 			if (CurrentState != State.SwipePower && !isGiantPowerActive && !isPowerRunActive && shieldLevel > 0) {
 				shieldLevel--;
 				if (shieldLevel == 0) {
+					distanceWithShield += GameManager.Instance.Distance - startDistanceShield;
 					currentShield.parent = tr;
 					HUD.Instance.itemIcons.StopItemFlash(Pickup.EPICKUP.SHIELD1);
 					currentShield.GetComponent<Exploder>().Explode();

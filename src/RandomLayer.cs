@@ -133,7 +133,7 @@ public class RandomLayer : ScrollingLayer
 		if (scrollingBlocks.Count > 0)
 		{
 			var lastBlock = scrollingBlocks[scrollingBlocks.Count - 1];
-			newBlockPosition = new Vector3(lastBlock.Bounds.max.x + nextBlockDistance, transform.position.y + blockPrefab.transform.position.y, transform.position.z + blockPrefab.transform.position.z);
+			newBlockPosition = new Vector3(lastBlock.Bounds.max.x + nextBlockDistance, transform.position.y, transform.position.z + blockPrefab.transform.position.z);
 		}
 		else if (useStartingSpace)
 		{
@@ -184,7 +184,7 @@ public class RandomLayer : ScrollingLayer
 		if (this.useProbabilities)
 		{
 			float rnd = Random.Range(0f, 1f);
-			ScrollingBlock selectedBlock = null;
+			ScrollingBlock selectedBlock = this.blocks[this.blocks.Length - 1];
 			foreach (ScrollingBlock b in this.blocks)
 			{
 				if (rnd <= b.probability)

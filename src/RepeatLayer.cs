@@ -8,7 +8,7 @@ public class RepeatLayer : ScrollingLayer
 	public ScrollingBlock[] blocks;
 
 	private List<ScrollingBlock> blockList;
-	private bool addBlocks = true;
+	private bool addBlocks = false;
 
 	protected override void Start()
 	{

@@ -149,7 +149,7 @@ public abstract class ScrollingLayer : MonoBehaviour
 
     private void OnBoostEnd(BoostEndParams boostEndParams)
     {
-        LeanTween.value(this.gameObject, this.UpdateScrollSpeed, currentSpeed, speed, boostEndParams.recoveryTime).setDelay(boostEndParams.duration).setEase(LeanTweenType.easeOutSine);
+        this._speedTweens.Add(LeanTween.value(this.gameObject, this.UpdateScrollSpeed, currentSpeed, speed, boostEndParams.recoveryTime).setDelay(boostEndParams.duration).setEase(LeanTweenType.easeOutSine));
     }
 
     public void StopScrolling()

@@ -97,8 +97,14 @@ public class ItemTests
 	public void MeadBarrelPowerRunsAndBeerBarrelMakesTheVikingAGiant()
 	{
 		Player p = Cheating();
+		ScrollingLayer layer = GameManager.Instance.bottomPlatformsLayer;
+		Host.Press(KeyCode.RightArrow);         // a dash, whose speed falls back over 3.5 s
 		Take(Items.specialItems[5].prefab, () => p.isPowerRunActive);
 		Assert.Equal("power_run", Anim(p));
+		Host.Wait(0.6f);
+		float top = layer.currentSpeed;         // the power run's speed holds: the dash's fall back is cancelled
+		Host.Wait(0.8f);
+		Assert.Equal(top, layer.currentSpeed, 2);
 		Assert.True(Until(() => !p.isPowerRunActive, 4f));
 		float size = p.transform.localScale.x;
 		Assert.True(Until(() => Items.PlaceSpecialItem(Items.specialItems[6].prefab), 3f));

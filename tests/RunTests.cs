@@ -198,6 +198,7 @@ public class RunTests
 		Assert.True(Until(() => Layer(p) == Game.bottomDeadPlatformsLayer, 3));
 		Assert.Equal(Player.State.Run, p.CurrentState);
 		Assert.False(Game.midLevel.gameObject.activeSelf);
+		Assert.True(Game.lowerLevel.transform.Find("Background Layer").GetComponentInChildren<Renderer>().isVisible);
 
 		Host.Press(KeyCode.H);
 		Assert.Equal(Player.Level.Village, p.CurrentLevel);
@@ -252,6 +253,28 @@ public class RunTests
 		Assert.Equal(7f, layer.speed);
 		Assert.True(Until(() => p.CurrentLevel == Player.Level.Asgard, 10));
 		Assert.Equal(Player.State.MegaJump, p.CurrentState);
+	}
+
+	[Fact]
+	public void AfterADiveToHelheimOrAJumpBackTheDragonBlockComesOnlyAfterTheLevelsSpacing()
+	{
+		Player p = Play.Run();
+		Game.cheatMode = true;
+		RunTo(210);
+		Host.Press(KeyCode.K);
+		Assert.True(Until(() => Layer(p) == Game.bottomDeadPlatformsLayer, 3));
+		Assert.False(HasDragonBlock(Game.bottomDeadPlatformsLayer));     // Helheim's comes 200 m after the dive
+		Host.Press(KeyCode.H);
+		Assert.True(Until(() => Layer(p) == Game.bottomPlatformsLayer, 3));
+		RunTo(310);
+		Assert.False(HasDragonBlock(Game.bottomPlatformsLayer));         // the village's 300 m after the jump back
+	}
+
+	static bool HasDragonBlock(ScrollingLayer layer)
+	{
+		foreach (PlatformBlock block in layer.GetComponentsInChildren<PlatformBlock>())
+			if (block.tag == "Dragon Block") return true;
+		return false;
 	}
 
 	[Fact]
