@@ -181,7 +181,7 @@ public class EndScreen : MonoBehaviour {
 			}else if(addMugs){
 				doubleAmout = 500;
 			}
-			totalMugsAmount = doubleAmout + MasterManager.instance.GetMugs();
+			totalMugsAmount = doubleAmout + MasterManager.instance.GetMugs() - (doubleMugs ? int.Parse(currentMugs.text) : 0);
 			MasterManager.instance.UpdateMugs(totalMugsAmount);
 			totalMugs.text = totalMugsAmount.ToString("0000");
 			store.mugs.text = totalMugsAmount.ToString("0000");

@@ -11,6 +11,7 @@ public class ItemIcons : MonoBehaviour
     private Image[] _icons;
 
     private List<Pickup.EPICKUP> _traveling;
+    private Dictionary<Pickup.EPICKUP, Coroutine> _timers;
 
     void Start ( )
     {
@@ -19,6 +20,7 @@ public class ItemIcons : MonoBehaviour
         _auxArray = new Pickup.EPICKUP[_icons.Length];
 
         _traveling = new List<Pickup.EPICKUP>();
+        _timers = new Dictionary<Pickup.EPICKUP, Coroutine>();
 
         for (int i = 0; i < _auxArray.Length; i++)
         {
@@ -40,7 +42,8 @@ public class ItemIcons : MonoBehaviour
             {
                 sii.sprite = s;
                 _dict[p] = sii;
-                StartCoroutine(ShowItemIcon(p, _dict[p], i, timer));
+                StopCoroutine(_timers[p]);
+                _timers[p] = StartCoroutine(ShowItemIcon(p, _dict[p], i, timer, fromStore));
             }
             else
             {
@@ -54,12 +57,12 @@ public class ItemIcons : MonoBehaviour
             int idx = 0;
             foreach (Image image in _icons)
             {
-                if (image.sprite == null)
+                if (image.sprite == null && _auxArray[idx] == Pickup.EPICKUP.NONE)
                 {
                     Sprite s = i.GetComponent<SpriteRenderer>().sprite;
                     _dict.Add(p, new SItemIcon(idx, image, s));
                     _auxArray[idx] = p;
-                    StartCoroutine(ShowItemIcon(p, _dict[p], i, timer, fromStore));
+                    _timers[p] = StartCoroutine(ShowItemIcon(p, _dict[p], i, timer, fromStore));
                     return;
                 }
                 idx++;
@@ -97,7 +100,7 @@ public class ItemIcons : MonoBehaviour
     private void RearrangeIcons()
     {
         var n = _dict.Count;
-        for (int i = 0; i < 4 - n; i++)
+        for (int i = 0; i < n; i++)
         {
             RearrangeIcon(i);
         }

@@ -101,7 +101,8 @@ public class LevelCard : MonoBehaviour
 
     private void Unlock()
     {
-        PlayerPrefs.SetString(identifier.ToString() + "_STATE", "NOT_BOUGHT");
+        if (MasterManager.instance.GetTotalDistance() >= targetMeters)
+            PlayerPrefs.SetString(identifier.ToString() + "_STATE", "NOT_BOUGHT");
         UpdateState(GameManager.Instance.Distance);
     }
 

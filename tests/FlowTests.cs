@@ -144,7 +144,7 @@ public class FlowTests
 		string screen = Host.Show();
 		Assert.DoesNotContain("Popup Title", screen);
 		Assert.Contains("Beers: " + (2 * beers).ToString("0000"), screen);
-		Assert.True(MasterManager.instance.GetMugs() >= total + beers);
+		Assert.Equal(total + beers, MasterManager.instance.GetMugs());
 		Assert.Contains("Total Beers: " + MasterManager.instance.GetMugs().ToString("0000"), screen);
 		Assert.False(Host.Click("Double Beers"));
 	}
@@ -333,6 +333,8 @@ public class FlowTests
 		Assert.Equal(beers - 210, MasterManager.instance.GetMugs());
 		Assert.Equal(0, CardsManager.instance.GetCardState(CharacterLoader.ETHEME.HELGA));
 		Assert.True(Host.Click("Levels"));
+		Assert.Contains("Level GIANTS/Cost: 1000 Meters", Host.Show());
+		Assert.True(Host.Click("GIANTS Button"));      // short of 1000 m run, the card stays locked
 		Assert.Contains("Level GIANTS/Cost: 1000 Meters", Host.Show());
 
 		Assert.True(Host.Click("Back"));

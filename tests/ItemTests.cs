@@ -87,7 +87,10 @@ public class ItemTests
 	{
 		Player p = Cheating();
 		Take(Items.specialItems[4].prefab, () => p.shieldLevel == 1);
-		Take(Items.trophies[3].prefab, () => p.OdinsPowerCount == 5);
+		// the helmet, taken while the shield still flies to its icon, gets an icon of its own
+		Assert.True(Until(() => Items.PlaceSpecialItem(Items.trophies[3].prefab), 0.2f));
+		GameObject.Find("helmet(Clone)").transform.position = p.transform.position;
+		Assert.True(Until(() => p.OdinsPowerCount == 5, 0.1f));
 		Take(Items.trophies[2].prefab, () => p.heartRefill == 2);
 		Host.Wait(1);
 		Assert.Equal(new[] { "1", "5", "2" }, Counts());

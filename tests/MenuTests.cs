@@ -238,8 +238,9 @@ public class MenuTests
 		Assert.True(Host.Click("Confirm"));
 		Assert.Equal(520, MasterManager.instance.GetMugs());
 		Assert.True(Host.Click("Back"));
-		Assert.True(Host.Click("Open Buy Beer"));
-		Assert.Contains("Beer Inventory: 0520", Host.Show());
+		Assert.True(Host.Click("Back"));
+		Host.Wait(1.5f);
+		Assert.Contains("Mugs: 00520", Host.Show());
 	}
 
 	static void OpenOptions()

@@ -24,6 +24,7 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, (IEnumerator)r, methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
+		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 	}
 
 	public sealed class Coroutine

@@ -430,6 +430,7 @@ namespace Soomla.Store
                 panelToDisable.SetActive(false);
 
                 enabledPanel.SetActive(true);
+                trataPainelShields();
 
                 storeTitleText.text = "Shields";
             }
@@ -1588,7 +1589,7 @@ namespace Soomla.Store
                     }
                     MasterManager.instance.UpdateMugs(mugsAtual);
 
-                    beerInv.text = mugsAtual.ToString ("0000"); //aqui funciona apenas pq estamos no stores
+                    mugs.text = mugsAtual.ToString ("00000"); //aqui funciona apenas pq estamos no stores
 
                 }
                 doubleMugs = false;
