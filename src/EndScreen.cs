@@ -198,7 +198,7 @@ public class EndScreen : MonoBehaviour {
 	
 	public void UpdateScoreBoostDistance(){
 		float dist = GameManager.Instance.Distance * 2;
-		MasterManager.instance.UpdateTotalDistance(MasterManager.instance.GetTotalDistance() + (int)dist);
+		MasterManager.instance.UpdateTotalDistance(MasterManager.instance.GetTotalDistance() + (int)GameManager.Instance.Distance);
 		currentDistance.text = dist.ToString("00000") + "m";
 	}
 

@@ -113,12 +113,12 @@ public class FlowTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(100 + beers, MasterManager.instance.GetMugs());
 
-		// the score booster doubles the run's distance on the end screen, and the total gets the extra
+		// the score booster doubles the run's distance on the end screen, and the total gets the run twice
 		int total = MasterManager.instance.GetTotalDistance();
 		DieAndSkip();
 		Host.Wait(0.6f);
 		Assert.Contains("Distance: " + (2 * Distance).ToString("00000") + "m", Host.Show());
-		Assert.Equal(total + (int)Distance + (int)(2 * Distance), MasterManager.instance.GetTotalDistance());
+		Assert.Equal(total + 2 * (int)Distance, MasterManager.instance.GetTotalDistance());
 		Assert.True(Host.Click("Main Menu"));
 		Host.Wait(1);
 		Assert.Equal("menu", Application.loadedLevelName);
