@@ -217,6 +217,7 @@ public class TutorialManager : MonoBehaviour
 	{
 		if (this.state == TutorialState.DestroyObstacle)
 		{
+			this.state = TutorialState.None;
 			this.gameManager.Pause(false, true);
 			HUD.Instance.HideTutorialSlideRight2(hudFadeTime);
 			this.Invoke("StartReady", hudFadeTime + 2);
@@ -256,6 +257,11 @@ public class TutorialManager : MonoBehaviour
 		this.CancelInvoke("StartReady");
 		this.CancelInvoke("StartSlideRight");
 		this.CancelInvoke("StartSwipeDown");
+		this.CancelInvoke("PlaceHeartSequence");
+		this.CancelInvoke("PlaceObstacle");
+		this.CancelInvoke("LockPlayerJump");
+		this.CancelInvoke("EndReady");
+		this.CancelInvoke("EndTutorial");
 	}
 
 	public void OnPlayerJumpToUpperPlatforms()

@@ -3,6 +3,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using VikingsInLove.Example;
+using static Play;
 
 public class FlowTests
 {
@@ -226,6 +227,50 @@ public class FlowTests
 		Assert.Contains("Mugs: ", screen);
 		Assert.Contains("[Pause", screen);
 		Assert.True(Distance > 5);
+	}
+
+	// The tutorial played as a player does, up to the heart bar full again after the dash: the obstacle comes next.
+	static Player TutorialToTheObstacle()
+	{
+		Player p = Play.Run("tutorial=1");
+		for (int i = 0; i < 3; i++) { Host.Tap(); Host.Wait(1.2f); }
+		Host.Wait(1.5f);
+		for (int i = 0; i < 3; i++) { Host.Hold(KeyCode.Space, 1.5f); Host.Wait(1); }
+		for (int i = 0; !Until(() => Host.Show().Contains("Swipe down"), 1.5f); i++)
+		{
+			Assert.True(i < 5);
+			Host.Tap();             // a double jump up to the upper platforms
+			Host.Frames(16);
+			Host.Press(KeyCode.Space);
+			Until(() => p.CurrentState == Player.State.Run, 3);
+		}
+		Host.SwipeDown();
+		Assert.True(Until(() => p.HeartLevel >= 1f, 15));
+		Assert.True(Until(() => Host.Show().Contains("swipe right to dash"), 3));
+		Host.SwipeRight();
+		Assert.True(Until(() => p.HeartLevel >= 1f, 15));
+		Host.Frames(2);
+		return p;
+	}
+
+	[Fact]
+	public void TheTutorialsObstacleStepStartsTheRunOnceAndSkipLeavesNoStepBehind()
+	{
+		Player p = TutorialToTheObstacle();
+		Assert.True(Host.Click("Skip Tutorial"));
+		Host.Wait(4);
+		Host.Tap();                     // in the run a tap jumps: no jump lock left from the obstacle step
+		Assert.Equal(Player.State.Jump, p.CurrentState);
+
+		TutorialToTheObstacle();
+		Assert.True(Until(() => GameManager.Instance.IsPaused, 10));
+		Assert.Contains("Swipe right to smash the obstacle", Host.Show());
+		Host.SwipeRight();
+		Host.Wait(1.5f);
+		Host.SwipeRight();              // once more: the step is over
+		Assert.True(Until(() => Host.Show().Contains("GO!"), 6));
+		Assert.True(Until(() => Host.Show().Contains("[Pause"), 2));
+		Assert.False(Until(() => Host.Show().Contains("Ready?") || Host.Show().Contains("GO!"), 3));
 	}
 
 	[Fact]
