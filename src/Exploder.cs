@@ -33,6 +33,7 @@ public class Exploder : MonoBehaviour
 		spriteCoords.height = spriteCoords.height / sliceFactor;
 
 		Texture2D myTexture = ((SpriteRenderer) GetComponent<Renderer>()).sprite.texture;
+		Vector3 spriteCorner = GetComponent<Renderer>().bounds.min - transform.position;
 
 		for(int i = 0; i < sliceFactor; i++) 
 		{
@@ -51,7 +52,7 @@ public class Exploder : MonoBehaviour
 				SpriteRenderer spriteRenderer = gSlice.AddComponent<SpriteRenderer>();
 				spriteRenderer.sprite = slicedSprite;
 				gSlice.transform.localScale = transform.localScale;
-				gSlice.transform.localPosition = new Vector3((j + 0.5f) * spriteRenderer.bounds.size.x, (i + 0.5f) * spriteRenderer.bounds.size.y) + GetComponent<Renderer>().bounds.min - transform.position;
+				gSlice.transform.localPosition = new Vector3((j + 0.5f) * spriteRenderer.bounds.size.x, (i + 0.5f) * spriteRenderer.bounds.size.y) + spriteCorner;
 				Rigidbody2D rb2D = gSlice.AddComponent<Rigidbody2D>();
 				rb2D.mass = Random.Range(1.0f - MassDelta, 1.0f + MassDelta);
 				rb2D.gravityScale = ExplosionGravity;
