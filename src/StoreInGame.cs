@@ -30,7 +30,7 @@ public class StoreInGame : BaseStore
 
     private CharacterCard _selectedChar;
 
-    public new void UpdateLivesAndMugs()
+    public void UpdateLivesAndMugs()
     {
         mugs.text = MasterManager.instance.GetMugs().ToString("00000");
         lives.text = MasterManager.instance.GetLives().ToString("00000");
@@ -62,7 +62,7 @@ public class StoreInGame : BaseStore
     {
     }
 
-    public new void Show(bool show)
+    public void Show(bool show)
     {
         if (_showing == show)
             return;
