@@ -101,7 +101,7 @@ public class CardsManager : MonoBehaviour {
 
 		for(int i = 0; i < available.Count; i++){
 			string theme = available[i].ToString();
-			GameObject card = (GameObject)Instantiate(vikingCards[(int)available[i]]);
+			GameObject card = Instantiate(vikingCards[(int)available[i]]);
 			card.name = theme;
 			card.transform.SetParent(parent, false);
 			card.transform.localPosition = new Vector3((i - (available.Count - 1) * 0.5f) * vikingCardSpacing, 0, 0);

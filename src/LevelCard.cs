@@ -74,7 +74,7 @@ public class LevelCard : MonoBehaviour
 
     public void ButtonClick()
     {
-        if ((byte)state == (byte)(E_LEVEL_STATE.AVAILABLE))
+        if (state == E_LEVEL_STATE.AVAILABLE)
         {
             switch (category)
             {

@@ -68,7 +68,7 @@ public class PlatformBlock : CompoundBlock
 
     foreach (Transform platformPrefab in platformSpritesPrefabs)
     {
-      Transform t = (Transform) Instantiate(platformPrefab, transform.position, Quaternion.identity);
+      Transform t = Instantiate(platformPrefab, transform.position, Quaternion.identity);
       t.parent = transform;
 
       if (previousTransform != null) {

@@ -546,7 +546,7 @@ public class Player : MonoBehaviour {
 				Destroy(currentShield.gameObject);
 			else
 				startDistanceShield = GameManager.Instance.Distance;
-			currentShield = (Transform)Instantiate(shieldPrefabs[level - 1]);
+			currentShield = Instantiate(shieldPrefabs[level - 1]);
 			currentShield.localScale = new Vector3(0.001f, 0.001f, 0.001f);
 			currentShield.parent = shieldAttachPoint;
 			currentShield.localPosition = shieldPrefabs[level - 1].position;
@@ -663,7 +663,7 @@ public class Player : MonoBehaviour {
 	}
 
 	private void CloneAfterImage(int idx, Vector3 pos, Quaternion rot) {
-		clones[idx] = Instantiate(toClone, pos, rot) as GameObject;
+		clones[idx] = Instantiate(toClone, pos, rot);
 
 		SkinnedMeshRenderer[] smr = clones[idx].GetComponentsInChildren<SkinnedMeshRenderer>();
 		// let all childs materials be unique so that we can alterate one and not messing up the original

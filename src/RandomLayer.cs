@@ -142,7 +142,7 @@ public class RandomLayer : ScrollingLayer
 		
 		newBlockPosition.Set(newBlockPosition.x + (blockPrefab.shouldUseOffset ? blockPrefab.offset : 0), newBlockPosition.y + blockPrefab.transform.position.y, newBlockPosition.z);
 
-		var newBlock = (ScrollingBlock) Instantiate(blockPrefab, newBlockPosition, Quaternion.identity);
+		var newBlock = Instantiate(blockPrefab, newBlockPosition, Quaternion.identity);
 		newBlock.transform.parent = transform;
 		scrollingBlocks.Add(newBlock);
 
