@@ -64,9 +64,7 @@ public class ContinueScreen : MonoBehaviour {
 	}
 	
 	IEnumerator Countdown () {
-		float startTime  = Time.realtimeSinceStartup;
 		int duration = 3;
-		int counter = duration;
 		while(duration > 0){
 			countdownText.text = duration.ToString();
 			yield return new WaitForSeconds(1f);

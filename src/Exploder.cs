@@ -32,7 +32,7 @@ public class Exploder : MonoBehaviour
 		spriteCoords.width = spriteCoords.width / sliceFactor;
 		spriteCoords.height = spriteCoords.height / sliceFactor;
 
-		Texture2D myTexture = ((SpriteRenderer) GetComponent<Renderer>()).sprite.texture;
+		Texture2D myTexture = sprite.texture;
 		Vector3 spriteCorner = GetComponent<Renderer>().bounds.min - transform.position;
 
 		for(int i = 0; i < sliceFactor; i++) 

@@ -220,7 +220,6 @@ public class GameManager : MonoBehaviour
 		upperDeadPlatformsLayer.addBlocks = true;
 
 		midLevel.gameObject.SetActive(false);
-		float currSpeed = distanceReferenceLayer.speed;
 
 		distanceReferenceLayer = lowerLevel.GetBottomPlatformsLayer().GetComponent<ScrollingLayer>();
 
@@ -302,7 +301,6 @@ public class GameManager : MonoBehaviour
 		player.OnEndMegaJump (false);
 
 		lowerLevel.gameObject.SetActive(false);
-		float currSpeed = distanceReferenceLayer.speed;
 		
 		distanceReferenceLayer = midLevel.GetBottomPlatformsLayer().GetComponent<ScrollingLayer>();
 		
@@ -317,7 +315,6 @@ public class GameManager : MonoBehaviour
 
 		midLevel.gameObject.SetActive(false);
 		player.OnEndMegaJump (true);
-		float currSpeed = distanceReferenceLayer.speed;
 
 		distanceReferenceLayer = cloudsLayer.GetComponent<ScrollingLayer>();
 		GrowCloudDistance (true);
@@ -379,7 +376,6 @@ public class GameManager : MonoBehaviour
 		upperPlatformsLayer.addBlocks = true;
 
 		upperLevel.gameObject.SetActive(false);
-		float currSpeed = distanceReferenceLayer.speed;
 		
 		distanceReferenceLayer = midLevel.GetBottomPlatformsLayer().GetComponent<ScrollingLayer>();
 		
@@ -675,9 +671,7 @@ public class GameManager : MonoBehaviour
 
 	void AddGameSpeed(float newSpeed)
 	{
-		float tmpSpeed = 0;
 		foreach(ScrollingLayer scrollingLayer in scrollingLayers.gameObject.GetComponentsInChildren<ScrollingLayer>()) {
-			tmpSpeed = scrollingLayer.speed;
 			scrollingLayer.SetNewSpeed(newSpeed);
 		}
 	}

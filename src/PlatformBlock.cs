@@ -472,7 +472,7 @@ public class PlatformBlock : CompoundBlock
     for (int spot = 0; spot < itemPositions[0].Count; ++spot) {
       itemSlot = (ItemSlot) itemPositions[0][spot];
       if (itemSlot.item != null) {
-        switch (itemSlot.item.name+"") {
+        switch (itemSlot.item.name) {
           case "helmet(Clone)"      :
           case "sword(Clone)"       :
           case "mead barrel(Clone)" : return true;

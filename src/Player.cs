@@ -296,9 +296,8 @@ public class Player : MonoBehaviour {
 		if (CurrentState != State.Run && CurrentState != State.Trip && CurrentState != State.Idle)
 			return false;
 
-		IEnumerator<Collider2D> c = feet.PlatformsColliding.GetEnumerator();
-		while (c.MoveNext()) {
-			if (c.Current.GetComponentInParent<ScrollingLayer>() == layer)
+		foreach (Collider2D platform in feet.PlatformsColliding) {
+			if (platform.GetComponentInParent<ScrollingLayer>() == layer)
 				return true;
 		}
 

@@ -862,8 +862,7 @@ namespace Soomla.Store
                     return;
                 }
 
-                Transform object1 = superCanecaButton.transform;
-                Transform parentObject = object1.parent;
+                Transform parentObject = superCanecaButton.transform.parent;
 
                 int price = int.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -890,8 +889,7 @@ namespace Soomla.Store
                     return;
                 }
 
-                Transform object1 = superBarrilCervejaButton.transform;
-                Transform parentObject = object1.parent;
+                Transform parentObject = superBarrilCervejaButton.transform.parent;
 
                 int price = int.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -920,8 +918,7 @@ namespace Soomla.Store
                     return;
                 }
 
-                Transform object1 = coinSuperMagnetButton.transform;
-                Transform parentObject = object1.parent;
+                Transform parentObject = coinSuperMagnetButton.transform.parent;
 
                 int price = int.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -950,8 +947,7 @@ namespace Soomla.Store
                     return;
                 }
 
-                Transform object1 = superShieldButton.transform;
-                Transform parentObject = object1.parent;
+                Transform parentObject = superShieldButton.transform.parent;
                 
                 int price = int.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -980,8 +976,7 @@ namespace Soomla.Store
                     return;
                 }
 
-                Transform object1 = scoreBoostButton.transform;
-                Transform parentObject = object1.parent;
+                Transform parentObject = scoreBoostButton.transform.parent;
                 
                 int price = int.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1010,8 +1005,7 @@ namespace Soomla.Store
                     return;
                 }
 
-                Transform object1 = capaceteOdinButton.transform;
-                Transform parentObject = object1.parent;
+                Transform parentObject = capaceteOdinButton.transform.parent;
 
                 int price = int.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1039,8 +1033,7 @@ namespace Soomla.Store
                     return;
                 }
 
-                Transform object1 = tacaRoxaButton.transform;
-                Transform parentObject = object1.parent;
+                Transform parentObject = tacaRoxaButton.transform.parent;
 
                 int price = int.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1068,8 +1061,7 @@ namespace Soomla.Store
                     return;
                 }
 
-                Transform object1 = tacaDouradaButton.transform;
-                Transform parentObject = object1.parent;
+                Transform parentObject = tacaDouradaButton.transform.parent;
 
                 int price = int.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1178,9 +1170,8 @@ namespace Soomla.Store
             public void unlockWoodenShield ()
             {
                 // pega o objeto vinculado ao botao do shield selecionado
-                Transform object1 = woodenBase.transform;
                 // pega o objeto pai
-                Transform parentObject = object1.parent;
+                Transform parentObject = woodenBase.transform.parent;
                 // pega o texto vinculado a um objeto chamado Image              
                 int price = Int32.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1199,9 +1190,8 @@ namespace Soomla.Store
             public void unlockVikingShield ()
             {
                 // pega o objeto vinculado ao botao do shield selecionado
-                Transform object1 = vikingBase.transform;
                 // pega o objeto pai
-                Transform parentObject = object1.parent;
+                Transform parentObject = vikingBase.transform.parent;
                 // pega o texto vinculado a um objeto chamado Image              
                 int price = Int32.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1218,9 +1208,8 @@ namespace Soomla.Store
             public void unlockMetalShield ()
             {
                 // pega o objeto vinculado ao botao do shield selecionado
-                Transform object1 = metalBase.transform;
                 // pega o objeto pai
-                Transform parentObject = object1.parent;
+                Transform parentObject = metalBase.transform.parent;
                 // pega o texto vinculado a um objeto chamado Image              
                 int price = Int32.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1237,9 +1226,8 @@ namespace Soomla.Store
             public void unlockSilverShield ()
             {
                 // pega o objeto vinculado ao botao do shield selecionado
-                Transform object1 = silverBase.transform;
                 // pega o objeto pai
-                Transform parentObject = object1.parent;
+                Transform parentObject = silverBase.transform.parent;
                 // pega o texto vinculado a um objeto chamado Image              
                 int price = Int32.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1256,9 +1244,8 @@ namespace Soomla.Store
             public void unlockGoldenShield ()
             {
                 // pega o objeto vinculado ao botao do shield selecionado
-                Transform object1 = goldBase.transform;
                 // pega o objeto pai
-                Transform parentObject = object1.parent;
+                Transform parentObject = goldBase.transform.parent;
                 // pega o texto vinculado a um objeto chamado Image              
                 int price = Int32.Parse (parentObject.FindChild ("Image").GetComponentInChildren<Text> ().text);
                 int mugsAtual = MasterManager.instance.GetMugs ();
@@ -1385,8 +1372,7 @@ namespace Soomla.Store
             IEnumerator SelectCardAux (GameObject obj)
             {
                 float duration = 0.25f;
-                Vector3 newScale = obj.transform.localScale;
-                newScale = new Vector3 (1.8f, 1.8f, 1);
+                Vector3 newScale = new Vector3 (1.8f, 1.8f, 1);
 
                 iTween.Stop (obj);
                 yield return new WaitForSeconds(0.01f);
@@ -1401,8 +1387,7 @@ namespace Soomla.Store
             IEnumerator DeselectCardAux (GameObject obj)
             {
                 float duration = 0.25f;
-                Vector3 newScale = obj.transform.localScale;
-                newScale = new Vector3 (2, 2, 1);
+                Vector3 newScale = new Vector3 (2, 2, 1);
                 
                 iTween.Stop (obj);
                 yield return new WaitForSeconds(0.01f);
