@@ -46,8 +46,8 @@ public class CharacterCard : MonoBehaviour {
 		toBuyImage = this.transform.FindChild("ToBuy").gameObject;
 		cardsManager = CardsManager.instance;
 		int st = cardsManager.GetCardState(identifier);
-		if(st == 0) state = E_CHARACTER_STATE.AVAILABLE;
-		else if(st == 1) state = E_CHARACTER_STATE.NOT_BOUGHT;
+		if(st == (int)CardsManager.CHARACTER_CARD_STATE.AVAILABLE) state = E_CHARACTER_STATE.AVAILABLE;
+		else if(st == (int)CardsManager.CHARACTER_CARD_STATE.NOT_BOUGHT) state = E_CHARACTER_STATE.NOT_BOUGHT;
 		else state = E_CHARACTER_STATE.NOT_REVEALED;
 
 		targetMeters = cardsManager.GetCharCardUnlockDistance(identifier);
