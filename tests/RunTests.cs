@@ -78,7 +78,7 @@ public class RunTests
 		return p.CurrPlatform.GetComponentInParent<PlatformBlock>().LastPlatformCollider.bounds.max.x - p.transform.position.x;
 	}
 
-	// ---------------------------------------------------------------- the jobs
+	// ---------------------------------------------------------------- playing the run
 
 	[Fact]
 	public void AfterTheCountdownTheVikingRunsTheDistanceGrowsAndTheSpeedGoesUpAt200m()
@@ -229,7 +229,7 @@ public class RunTests
 		Assert.Equal(distance, Game.Distance);
 	}
 
-	// ---------------------------------------------------------------- the rules they rest on
+	// ---------------------------------------------------------------- the run's rules and limits
 
 	[Fact]
 	public void TheSpeedGoesUpOnlyOnTheGroundEvery100mAndAt300mTheDragonBlockBringsThorsHammer()
