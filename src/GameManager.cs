@@ -270,10 +270,6 @@ public class GameManager : MonoBehaviour
 
 	public void OnPlayerJumpBackFromDead(float jumpTime)
 	{
-		if((int)Distance >= distanceToNextAlternatePlatform) {
-			distanceToNextAlternatePlatform = (int)Distance + midLevel.distanceToAppearAlternatePlatform;
-		}
-
 		StartScrolling (midLevel);
 
 		foreach(ScrollingLayer scrollingLayer in scrollingLayers.GetComponentsInChildren<ScrollingLayer>()) {
