@@ -175,13 +175,15 @@ public class EndScreen : MonoBehaviour {
 	void OnV4VCResult(bool success, string name, int amount) {
 		if(success){
 			int doubleAmout = 0;
+			int runMugs = 0;
 			if(doubleMugs){
 				doubleMugsButton.interactable = false;
-				doubleAmout = int.Parse(currentMugs.text)*2;
+				runMugs = int.Parse(currentMugs.text);
+				doubleAmout = runMugs*2;
 			}else if(addMugs){
 				doubleAmout = 500;
 			}
-			totalMugsAmount = doubleAmout + MasterManager.instance.GetMugs() - (doubleMugs ? int.Parse(currentMugs.text) : 0);
+			totalMugsAmount = doubleAmout + MasterManager.instance.GetMugs() - runMugs;
 			MasterManager.instance.UpdateMugs(totalMugsAmount);
 			totalMugs.text = totalMugsAmount.ToString("0000");
 			store.mugs.text = totalMugsAmount.ToString("0000");
